@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UMA;
-using UMA.CharacterSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

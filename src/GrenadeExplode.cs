@@ -67,7 +67,7 @@ public class GrenadeExplode : MonoBehaviour {
                             // Single player applies the hit directly. In multiplayer only the
                             // local player takes real damage, other players get a simulated hit,
                             // and the hit is broadcast either way.
-                            if(GameManager.connectionMode == GameManager.ConnectionMode.SINGLEPLAYER) {
+                            if(GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
 
                                 PlayersManager.GetPlayer(hitPlayerGOName).TakeGrenadeHit(localPlayer.gameObject.name, appliedDamage, transform.position);
 
@@ -98,7 +98,7 @@ public class GrenadeExplode : MonoBehaviour {
             // AI within twice the blast radius hears the explosion, but only in single player.
             Collider[] colliders2 = Physics.OverlapSphere(explosionPos, radius * 2);
             foreach (Collider c in colliders2) {
-                if(c.tag == GameManager.TAG_AI && GameManager.connectionMode == GameManager.ConnectionMode.SINGLEPLAYER) {
+                if(c.tag == GameManager.TAG_AI && GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
                     c.GetComponent<AI>().HearSound(transform.position);
                 }
             }	

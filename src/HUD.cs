@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using CnControls;
-using MilkShake;
-using Prime31;
 
 public class HUD : MonoBehaviour {
 

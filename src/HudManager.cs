@@ -1067,6 +1067,11 @@ public class HudManager : MonoBehaviour
 
     #region Round Ending Stuff
 
+    public void setRoundEndingText(string text)
+    {
+        nextRoundText.text = text;
+    }
+
     public void BtnPlayAgain()
     {
         GameManager.Instance.SPPlayAgain(false);

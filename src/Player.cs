@@ -104,7 +104,7 @@ public class Player : MonoBehaviour {
 		if (pause) {
 			// Pausing during an online match leaves it. Time scale is restored first so the menu
 			// does not open frozen.
-			if (MatchManager.Instance.matchRunning && GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+			if (MatchManager.Instance.matchRunning && GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 				print ("OBRONIA: PLAYER CLASS : OnApplicationFocus false, leaving");
 
 				Time.timeScale = 1.0f;
@@ -259,10 +259,10 @@ public class Player : MonoBehaviour {
 
 		if (isAI) {
 			print (" AI Fell Down ");
-			if (GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+			if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 				MessageManager.Instance.SendAIDiedMessage (gameObject.name, gameObject.name, MatchManager.KillType.FELLDOWN);
 			}
-		} else if (GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+		} else if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 			MessageManager.Instance.SendIDiedMessage (gameObject.name, MatchManager.KillType.FELLDOWN);
 		} else {
 			HudManager.Instance.ShowSinglePlayerEnding (false);
@@ -330,7 +330,7 @@ public class Player : MonoBehaviour {
 			if (!dead) {
 				Die (hitterId);
 
-				if (GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+				if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 					if (isAI) {
 						MessageManager.Instance.SendAIDiedMessage (hitterId, gameObject.name, MatchManager.KillType.EXPLOSIONKILL);
 					} else {
@@ -407,7 +407,7 @@ public class Player : MonoBehaviour {
 				
 				Die (hitterId);
 
-				if (GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+				if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 					if (isAI) {
 						MessageManager.Instance.SendAIDiedMessage (hitterId, gameObject.name, MatchManager.KillType.MELEEKILL);
 					} else {
@@ -458,14 +458,14 @@ public class Player : MonoBehaviour {
 				Die (hitterId);
 
 				if (isAI) {
-					if (GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+					if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 						// The kill type comes from the killer-to-victim distance at the moment of
 						// death.
 						MessageManager.Instance.SendAIDiedMessage (hitterId, gameObject.name, MatchManager.Instance.GetKillTypeByDistance (Vector3.Distance (PlayersManager.GetPlayer (hitterId).transform.position, transform.position)));
 					}
 
 				} else {
-					if (GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+					if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 						MessageManager.Instance.SendIDiedMessage (hitterId, MatchManager.Instance.GetKillTypeByDistance (Vector3.Distance (PlayersManager.GetPlayer (hitterId).transform.position, transform.position)));
 					} else {
 						
@@ -496,7 +496,7 @@ public class Player : MonoBehaviour {
 		HudManager.Instance.HideFlagButton ();
 		HudManager.Instance.HidePickupButton ();
 
-		if (GameManager.connectionMode == ConnectionMode.SinglePlayer) {
+		if (GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
 			MatchManager.Instance.EndRoundSinglePlayer ();
 		}
 
@@ -736,14 +736,14 @@ public class Player : MonoBehaviour {
 			EnableRagdoll (incomeAxis * 10000.0f);
 		}
 
-		if (GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+		if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 			//Respawn if Option is allowed
 			if (GameManager.respawnsAllowed && MatchManager.Instance.matchRunning) {
 				StartCoroutine (Respawn ());
 			} 
 		} 
 
-		if (GameManager.connectionMode != ConnectionMode.SinglePlayer) {
+		if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 			//Spawn gun charger
 			PickupManager.Instance.SpawnDisposedWeaponPickup (transform.position, gunController.equippedGun.gameObject.name, gunController.equippedGun.icon, gameObject.name);
 		}

@@ -240,7 +240,7 @@ public class ThrowableController : MonoBehaviour
 	private IEnumerator ThrowingProcessCoroutine ()
 	{
 		// Send this event to others
-		if(GameManager.connectionMode != ConnectionMode.OFFLINE)
+		if(GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer)
 		{
 			MessageManager.Instance.SendGrenadeThrowMessage (grenadeThrowPosition.position, grenadeThrowPosition.rotation, 
 				grenadeThrowPosition.forward * grenadeThrowForce,

@@ -1,0 +1,5 @@
+public enum RepeatingAudioStyle
+{
+	Cumulative,
+	VelocityDependent
+}

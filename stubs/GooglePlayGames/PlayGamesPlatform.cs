@@ -1,0 +1,75 @@
+// Stand-in for the Google Play Games plugin's PlayGamesPlatform (sign-in, leaderboards, the room and saved-game
+// clients). No Google service here: one local user signs in, and everything lives in memory for the process.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames.BasicApi.Multiplayer;
+using GooglePlayGames.BasicApi.SavedGame;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform : ISocialPlatform
+    {
+        // Created on first use; nulling it (a fresh "device") rebuilds user, rooms, files and boards.
+        static PlayGamesPlatform instance;
+        public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
+
+        public static PlayGamesPlatform Activate()
+        {
+            Social.Active = Instance;
+            return Instance;
+        }
+
+        readonly LocalUser user = new LocalUser();
+        readonly Dictionary<string, long> best = new Dictionary<string, long>();
+
+        PlayGamesPlatform()
+        {
+            RealTime = new RealTimeClient(user);
+            SavedGame = new SavedGameClient(user);
+        }
+
+        public IRealTimeMultiplayerClient RealTime { get; private set; }
+        public ISavedGameClient SavedGame { get; private set; }
+        public ILocalUser localUser { get { return user; } }
+
+        public void Authenticate(ILocalUser localUser, Action<bool> callback)
+        {
+            localUser.Authenticate(callback);
+        }
+
+        // The game's boards hold win times in milliseconds, so the lowest score is the best.
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            long old;
+            if (user.authenticated && (!best.TryGetValue(board, out old) || score < old)) best[board] = score;
+            if (callback != null) callback(user.authenticated);
+        }
+
+        public void ShowLeaderboardUI()
+        {
+            if (best.Count == 0) Debug.Log("Leaderboards: no scores yet");
+            foreach (string board in best.Keys) ShowLeaderboardUI(board);
+        }
+
+        public void ShowLeaderboardUI(string board)
+        {
+            long score;
+            Debug.Log("Leaderboard " + board + ": " + (best.TryGetValue(board, out score) ? "best " + score : "no scores yet"));
+        }
+    }
+
+    class LocalUser : ILocalUser
+    {
+        public bool authenticated { get; private set; }
+        public string userName { get { return "Player"; } }
+        public string id { get { return "local"; } }
+
+        public void Authenticate(Action<bool> callback)
+        {
+            authenticated = true;
+            if (callback != null) callback(true);
+        }
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine.AI.NavMeshAgent: walks straight to its destination at its speed (no navigation mesh).
+using System;
+
+namespace UnityEngine.AI
+{
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
+        public bool updateRotation = true, updatePosition = true, autoBraking = true;
+        bool m_HasPath, m_Stopped;
+        Vector3 m_Destination, m_Velocity;
+
+        public bool isStopped { get => m_Stopped; set => m_Stopped = value; }
+        public void Stop() => m_Stopped = true;
+        public void Resume() => m_Stopped = false;
+        public bool hasPath => m_HasPath;
+        public bool pathPending => false;
+        public bool isOnNavMesh => isActiveAndEnabled;
+        public Vector3 destination { get => m_HasPath ? m_Destination : transform.position; set => SetDestination(value); }
+        public Vector3 velocity => isActiveAndEnabled && !m_Stopped ? m_Velocity : Vector3.zero;
+        public float remainingDistance { get { if (!m_HasPath) return 0; var d = m_Destination - transform.position; d.y = 0; return d.magnitude; } }
+
+        public bool SetDestination(Vector3 target)
+        {
+            if (!isActiveAndEnabled) { Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh."); return false; }
+            m_Destination = target;
+            m_HasPath = true;
+            return true;
+        }
+        public void ResetPath() { m_HasPath = false; m_Velocity = Vector3.zero; }
+        public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
+
+        internal static void MoveAll()
+        {
+            foreach (var a in Runtime.agents.ToArray()) if (!a.destroyed) a.Move(Time.deltaTime);
+        }
+
+        void Move(float dt)
+        {
+            m_Velocity = Vector3.zero;
+            if (!isActiveAndEnabled || m_Stopped || !m_HasPath || dt <= 0) return;
+            var p = transform.position;
+            var to = m_Destination - p;
+            to.y = 0;
+            var dist = to.magnitude;
+            if (dist <= stoppingDistance || dist < 1e-4f) return;
+            var move = to / dist * Math.Min(speed * dt, dist - stoppingDistance);
+            if (updatePosition) transform.position = p + move;
+            m_Velocity = move / dt;
+            if (updateRotation && move.sqrMagnitude > 1e-12f) transform.rotation = Quaternion.LookRotation(move);
+        }
+    }
+}

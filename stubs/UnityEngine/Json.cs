@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine.JsonUtility, over System.Text.Json: public and [SerializeField] fields only, never properties.
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions plain = Make(false), pretty = Make(true);
+
+        static JsonSerializerOptions Make(bool indent) => new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            WriteIndented = indent,
+            NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
+            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { Modify } }
+        };
+
+        static bool Skip(FieldInfo f) => f.IsNotSerialized || f.IsInitOnly || typeof(Object).IsAssignableFrom(f.FieldType)
+            || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(IDictionary).IsAssignableFrom(f.FieldType);
+
+        static void Modify(JsonTypeInfo ti)
+        {
+            if (ti.Kind != JsonTypeInfoKind.Object) return;
+            for (int i = ti.Properties.Count - 1; i >= 0; i--)
+                if (!(ti.Properties[i].AttributeProvider is FieldInfo f) || Skip(f)) ti.Properties.RemoveAt(i);
+            for (var t = ti.Type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.NonPublic))
+                {
+                    if (!f.IsDefined(typeof(SerializeField), false) || Skip(f)) continue;
+                    var fi = f;
+                    var p = ti.CreateJsonPropertyInfo(f.FieldType, f.Name);
+                    p.Get = o => fi.GetValue(o);
+                    p.Set = (o, v) => fi.SetValue(o, v);
+                    ti.Properties.Add(p);
+                }
+        }
+
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, plain);
+
+        // Only the members present in the text are written.
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (string.IsNullOrEmpty(json)) return;
+            var ti = plain.GetTypeInfo(objectToOverwrite.GetType());
+            using var doc = JsonDocument.Parse(json);
+            foreach (var el in doc.RootElement.EnumerateObject())
+                foreach (var p in ti.Properties)
+                    if (p.Name == el.Name && p.Set != null) { p.Set(objectToOverwrite, el.Value.Deserialize(p.PropertyType, plain)); break; }
+        }
+    }
+}
