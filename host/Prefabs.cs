@@ -179,7 +179,7 @@ public static class Prefabs
 		go.tag = ai ? GameManager.TAG_AI : GameManager.TAG_PLAYER;
 		go.layer = ai ? GameManager.LAYER_TeamAway : GameManager.LAYER_TeamHome;
 		Body(go, 70);
-		Box<CapsuleCollider>(go, new Vector3(0.4f, 2, 0), false, new Vector3(0, 1, 0));
+		Box<CapsuleCollider>(go, new Vector3(0.5f, 2.8f, 0), false, new Vector3(0, 1.4f, 0));
 		go.AddComponent<Animator>();
 		go.AddComponent<AudioSource>();
 		Player player = go.AddComponent<Player>();
@@ -192,9 +192,9 @@ public static class Prefabs
 		go.AddComponent<PlayerAnimator>();
 		GunController gunController = go.AddComponent<GunController>();
 		ThrowableController throwable = go.AddComponent<ThrowableController>();
-		throwable.grenadeThrowPosition = Obj("GrenadeThrowPosition", go.transform, new Vector3(0.3f, 1.6f, 0.6f)).transform;
+		throwable.grenadeThrowPosition = Obj("GrenadeThrowPosition", go.transform, new Vector3(0.3f, 2, 0.7f)).transform;
 		go.AddComponent<MeleeController>();
-		GameObject melee = Obj("Melee", go.transform, new Vector3(0, 1, 0.9f), "Untagged", IgnoreRaycast);
+		GameObject melee = Obj("Melee", go.transform, new Vector3(0, 1.4f, 1f), "Untagged", IgnoreRaycast);
 		Box<SphereCollider>(melee, new Vector3(0.7f, 0, 0), true);
 		melee.AddComponent<MeleeColliderHandler>().damage = 4;
 		PlayerSounder sounder = go.AddComponent<PlayerSounder>();

@@ -412,6 +412,9 @@ public static class Scenes
 		h.blastButton = Button(t, "Blast", h.UserInputBlastButton).gameObject;
 		h.pickupButton = Button(t, "Pick Up", h.UserInputPickupButton).gameObject;
 		h.flagButton = Button(t, "Capture", h.UserInputFlagButton).gameObject;
+		h.blastButton.SetActive(false);
+		h.pickupButton.SetActive(false);
+		h.flagButton.SetActive(false);
 		h.overallFlagUI = Ui("Flags", t, false);
 		h.flag1 = Ui("Flag1", h.overallFlagUI.transform).AddComponent<Image>();
 		h.flag2 = Ui("Flag2", h.overallFlagUI.transform).AddComponent<Image>();
@@ -558,7 +561,9 @@ public static class Scenes
 
 		GameObject cam = Obj("Main Camera", level.transform, new Vector3(0, 12, -22), "MainCamera", 0);
 		cam.AddComponent<Camera>();
-		cam.AddComponent<SmoothFollow>();
+		SmoothFollow follow = cam.AddComponent<SmoothFollow>();
+		follow.rotationDamping = 3;
+		follow.heightDamping = 2;
 		cam.AddComponent<Grayscale>().enabled = false;
 		cam.AddComponent<ColorCorrectionCurves>().enabled = false;
 		cam.AddComponent<ClearSight>();

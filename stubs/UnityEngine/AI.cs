@@ -47,7 +47,7 @@ namespace UnityEngine.AI
             var move = to / dist * Math.Min(speed * dt, dist - stoppingDistance);
             if (updatePosition) transform.position = p + move;
             m_Velocity = move / dt;
-            if (updateRotation && move.sqrMagnitude > 1e-12f) transform.rotation = Quaternion.LookRotation(move);
+            if (updateRotation && move.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(move);
         }
     }
 }

@@ -204,8 +204,8 @@ namespace UnityEngine
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
-            if (forward.sqrMagnitude < 1e-12f) return identity;
             var f = forward.normalized;
+            if (f == Vector3.zero) return identity;
             var r = Vector3.Cross(upwards, f);
             if (r.sqrMagnitude < 1e-12f) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f);
             r = r.normalized;
