@@ -22,7 +22,7 @@ public static class Prefabs
 		Pickups.Clear();
 		//        name        kind                      anim                      cost  dmg  ms   speed range reload mag spare
 		AddGun("P250", Gun.GunType.HANDGUN, Gun.GunAnimType.PISTOL, 0, 2, 300, 40, 60, 1.5f, 12, 48);
-		AddGun("Deagle", Gun.GunType.HANDGUN, Gun.GunAnimType.PISTOL, 700, 4, 450, 45, 70, 2f, 7, 28);
+		AddGun("Deagle", Gun.GunType.HANDGUN, Gun.GunAnimType.PISTOL, 100, 4, 450, 45, 70, 2f, 7, 28);
 		AddGun("Galil-AR", Gun.GunType.ASSAULTRIFLE, Gun.GunAnimType.ASSAULTRIFLE, 0, 2, 110, 45, 90, 2.5f, 35, 105);
 		AddGun("AK-47", Gun.GunType.ASSAULTRIFLE, Gun.GunAnimType.ASSAULTRIFLE, 1500, 3, 100, 45, 100, 2.5f, 30, 90);
 		AddGun("MP5", Gun.GunType.SMG, Gun.GunAnimType.ASSAULTRIFLE, 900, 2, 75, 40, 60, 2f, 30, 120);
@@ -85,7 +85,9 @@ public static class Prefabs
 			go.AddComponent<RectTransform>();
 			go.AddComponent<Button>();
 			Label(go.transform, "Text");
-			Ui("checkmark", go.transform, false).AddComponent<Image>();
+			GameObject checkmark = Ui("checkmark", go.transform, false);
+			checkmark.AddComponent<Image>();
+			Label(checkmark.transform, "Owned", "(owned)");
 		});
 		ClothesListItem = CreatePrefab("ClothesListItem", go =>
 		{

@@ -43,7 +43,7 @@ public static class Scenes
 		Managers(root.transform);
 		GameObject canvas = Ui("Canvas", root.transform);
 		GameObject menu = Ui("MainMenu", canvas.transform);
-		Label(menu.transform, "Title", "SHADES - Main Menu");
+		Label(menu.transform, "Title", "Main Menu");
 		HudManager hud = Hud(canvas.transform);
 		GameObject hudCanvas = hud.transform.Find("HUDCanvas").gameObject;
 		game.OnMatchBeginEvent = new UnityEvent();
@@ -174,8 +174,8 @@ public static class Scenes
 		ui.WeaponSelector = Weapons(canvas);
 		ui.wholeCharacterCustomizer = Customizer(canvas, uma);
 		ControlsLayout(canvas);
-		Label(menu, "Version", "").gameObject.name = "LanVersion";
-		ui.lanCompatibleText = menu.Find("LanVersion").GetComponent<Text>();
+		ui.lanCompatibleText = Label(menu, "LanVersion");
+		ui.lanCompatibleText2 = Label(menu, "LanVersion2");
 		Fill(ui, true);
 	}
 

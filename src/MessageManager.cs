@@ -277,7 +277,7 @@ public class MessageManager : MonoBehaviour
                     + " victimGONAME: " + victim.gameObject.name + ". Now calling victim<Player>().SimulateDeath();");
 
                 victim.SimulateDeath(killerId);
-                MatchManager.Instance.AddPlayerKilledScore(killerId, senderId,
+                MatchManager.Instance.AddPlayerKilledScore(killerId, victimId,
                     killType);
                 break;
 
