@@ -1,5 +1,6 @@
 // Stand-in for the Unity player's internals: object registry, script messages, coroutines, invokes, destruction, Instantiate's copy and the frame loop.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -176,7 +177,8 @@ namespace UnityEngine
 
         static void RunPhase(Phase p)
         {
-            foreach (var b in behaviours.ToArray())
+            // As in Unity, a behaviour enabled during this pass gets its first call in the next one.
+            foreach (var b in behaviours.Where(b => b.enabledCalled).ToArray())
             {
                 if (b.destroyed || !b.enabledCalled) continue;
                 var t = Table(b);
