@@ -59,8 +59,8 @@ public static class HostConsole
 		{
 			switch (words[0].ToLowerInvariant())
 			{
-				case "call": return Call(words[1], words.Skip(2).ToArray());
-				case "click": return Click(rest);
+				case "call": return AfterFrame(Call(words[1], words.Skip(2).ToArray()));
+				case "click": return AfterFrame(Click(rest));
 				case "type": Find<InputField>(f => true).text = rest; return string.Empty;
 				case "slider": Find<Slider>(s => s.name == words[1]).value = Number(words[2]); return string.Empty;
 				case "toggle": Find<Toggle>(t => t.name == words[1]).isOn = words[2] == "on"; return string.Empty;
@@ -81,6 +81,14 @@ public static class HostConsole
 		{
 			return "cannot do that: " + e.Message;
 		}
+	}
+
+	/// <summary>A tap lands within a frame: the screen is read after that frame ends.</summary>
+	static string AfterFrame(string output)
+	{
+		if (!UnityHost.QuitRequested)
+			UnityHost.Frame(Step);
+		return output;
 	}
 
 	static float Number(string s)
@@ -162,9 +170,10 @@ public static class HostConsole
 	{
 		StringBuilder sb = new StringBuilder();
 		foreach (var panel in All(typeof(Text)).Cast<Text>().Where(t => t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text))
-			.Select(t => t.transform.parent.GetComponent<Button>() != null
-				? (panel: t.transform.parent.parent, text: "[" + t.text + "]")
-				: (panel: t.transform.parent, text: t.text.Replace("\n", " | ")))
+			.GroupBy(t => (Component)t.GetComponentInParent<Button>() ?? t)
+			.Select(g => g.Key is Button b
+				? (panel: b.transform.parent, text: "[" + string.Join(" ", g.Select(t => t.text)) + "]")
+				: (panel: g.Key.transform.parent, text: ((Text)g.Key).text.Replace("\n", " | ")))
 			.GroupBy(x => x.panel))
 			sb.AppendLine("  " + panel.Key.name + ": " + string.Join("  ", panel.Select(x => x.text)));
 		foreach (Player p in All(typeof(Player)).Cast<Player>().Where(p => p.gameObject.activeInHierarchy))
