@@ -206,6 +206,11 @@ public static class Prefabs
 		sounder.deathSound = Clip("death");
 		sounder.grenadeThrowSound = Clip("throw");
 		go.AddComponent<PlayerSyncTransform>();
+		GameObject steps = Obj("Footsteps", go.transform);
+		steps.AddComponent<AudioSource>();
+		VelocityBasedAudio footsteps = steps.AddComponent<VelocityBasedAudio>();
+		footsteps.repeatStyle = RepeatingAudioStyle.VelocityDependent;
+		footsteps.audioClips = Clips("step", 2);
 
 		if (!ai)
 		{
@@ -238,6 +243,7 @@ public static class Prefabs
 		brain.meleeDistanceThreshold = 4;
 		brain.headTransform = Obj("Head", go.transform, new Vector3(0, 1.7f, 0)).transform;
 		GameObject bubble = Obj("SpeechBubble", go.transform, new Vector3(0, 2.3f, 0));
+		bubble.AddComponent<CameraFacingBillboard>();
 		SpeechBubble speech = bubble.AddComponent<SpeechBubble>();
 		speech.Container = Ui("Container", bubble.transform, false).AddComponent<CanvasGroup>();
 		foreach (string mode in new[] { "Confused", "Alert", "Shoot", "LookingFor" })

@@ -56,7 +56,7 @@ public static class Scenes
 		ui.WindowManager = Windows(canvas.transform);
 		Menus(ui, menu.transform, canvas.transform, uma);
 		game.characterCustomizer = ui.wholeCharacterCustomizer.GetComponent<CharacterCustomizer>();
-		Settings(canvas.transform, ui.WindowManager);
+		Settings(canvas.transform, menu.transform, ui.WindowManager);
 		MenuButtons(menu.transform, canvas.transform);
 		FillAll(root);
 		FillAll(uma);
@@ -120,6 +120,7 @@ public static class Scenes
 		Button(w.InfoWindow.transform, "OK", w.Done);
 		w.WaitWindow = Ui("WaitWindow", go.transform, false);
 		w.waitWindowMatter = Label(w.WaitWindow.transform, "Matter");
+		Ui("Spinner", w.WaitWindow.transform).AddComponent<LoadingRotatingImage>();
 		w.ActionWindow = Ui("ActionWindow", go.transform, false);
 		w.actionWindowTitle = Label(w.ActionWindow.transform, "Title");
 		w.actionWindowMatter = Label(w.ActionWindow.transform, "Matter");
@@ -159,7 +160,7 @@ public static class Scenes
 		ui.disableVotingGO = Ui("VoteCast", canvas, false);
 		Label(ui.disableVotingGO.transform, "Text", "Vote cast");
 
-		GameObject iap = Ui("IAPScreen", canvas, false);
+		GameObject iap = Ui("IAPScreen", menu, false);
 		ui.IAPScreen = iap;
 		IAPScreen iapScreen = iap.AddComponent<IAPScreen>();
 		Label(iap.transform, "Title", "Black Gold Store");
@@ -171,9 +172,9 @@ public static class Scenes
 		Button(iap.transform, "Buy 20000", () => IAPManager.Instance.BuyBGold20000());
 		Button(iap.transform, "Close Store", () => iap.SetActive(false));
 
-		ui.WeaponSelector = Weapons(canvas);
-		ui.wholeCharacterCustomizer = Customizer(canvas, uma);
-		ControlsLayout(canvas);
+		ui.WeaponSelector = Weapons(menu);
+		ui.wholeCharacterCustomizer = Customizer(menu, uma);
+		ControlsLayout(menu);
 		ui.lanCompatibleText = Label(menu, "LanVersion");
 		ui.lanCompatibleText2 = Label(menu, "LanVersion2");
 		Fill(ui, true);
@@ -182,7 +183,7 @@ public static class Scenes
 	/// <summary>The main menu's buttons, each wired to what the scene's button calls.</summary>
 	static void MenuButtons(Transform menu, Transform canvas)
 	{
-		GameObject settings = canvas.Find("Settings/SettingsPanel").gameObject, cloud = canvas.Find("Settings/CloudSave").gameObject;
+		GameObject settings = menu.Find("SettingsPanel").gameObject, cloud = menu.Find("CloudSave").gameObject;
 		Button(menu, "Change Name", () => UIManager.Instance.OnClickChangeNameButton());
 		Button(menu, "Customize", () => UIManager.Instance.wholeCharacterCustomizer.SetActive(true));
 		Button(menu, "Primary Weapon", () => UIManager.Instance.WeaponSelector.SelectPrimaryWeapon());
@@ -190,10 +191,11 @@ public static class Scenes
 		Button(menu, "Throwable", () => UIManager.Instance.WeaponSelector.SelectThrowableWeapon());
 		Button(menu, "Black Gold", () => UIManager.Instance.ShowIAPScreen());
 		Button(menu, "Settings", () => settings.SetActive(!settings.activeSelf));
-		Button(menu, "Controls", () => canvas.Find("ControlsReposition").gameObject.SetActive(true));
+		Button(menu, "Controls", () => menu.Find("ControlsReposition").gameObject.SetActive(true));
 		Button(menu, "Cloud Save", () => { cloud.SetActive(true); SettingsManager.Instance.OnEnableCloudSaveMenu(); });
 		Button(cloud.transform, "Save To Cloud", () => SettingsManager.Instance.OnSaveButtonPress());
 		Button(cloud.transform, "Load From Cloud", () => SettingsManager.Instance.OnLoadButtonPress());
+		Button(cloud.transform, "Saved Games", () => SettingsManager.Instance.ShowSelectUI());
 		Button(cloud.transform, "Close Cloud", () => cloud.SetActive(false));
 		foreach (string map in MapNames)
 			Button(menu, map, () => UIManager.Instance.SetPlaySceneSinglePlayer(map));
@@ -227,9 +229,9 @@ public static class Scenes
 		return Label(row.transform, "Votes");
 	}
 
-	static WeaponSelector Weapons(Transform canvas)
+	static WeaponSelector Weapons(Transform parent)
 	{
-		GameObject go = Ui("WeaponSelector", canvas, false);
+		GameObject go = Ui("WeaponSelector", parent, false);
 		WeaponSelector w = go.AddComponent<WeaponSelector>();
 		Label(go.transform, "Title", "Weapons");
 		w.blackGoldAmount = Label(go.transform, "BlackGold");
@@ -266,9 +268,9 @@ public static class Scenes
 		return w;
 	}
 
-	static GameObject Customizer(Transform canvas, GameObject uma)
+	static GameObject Customizer(Transform parent, GameObject uma)
 	{
-		GameObject go = Ui("CharacterCustomizer", canvas, false);
+		GameObject go = Ui("CharacterCustomizer", parent, false);
 		CharacterCustomizer c = go.AddComponent<CharacterCustomizer>();
 		Label(go.transform, "Title", "Character Customizer");
 		c.parent = Obj("CharacterPosition", go.transform).transform;
@@ -315,9 +317,9 @@ public static class Scenes
 		return new CharacterCustomizer.ClothesTop { displayName = name, slotName = slot, type = type, colorable = colorable, textureNames = textures };
 	}
 
-	static void ControlsLayout(Transform canvas)
+	static void ControlsLayout(Transform parent)
 	{
-		GameObject go = Ui("ControlsReposition", canvas, false);
+		GameObject go = Ui("ControlsReposition", parent, false);
 		Label(go.transform, "Title", "Drag the controls where you want them");
 		ControlsReposition c = go.AddComponent<ControlsReposition>();
 		c.grenadeButton = Draggable(go.transform, "GrenadeButton", new Vector3(300, -150, 0));
@@ -342,7 +344,7 @@ public static class Scenes
 		return d;
 	}
 
-	static void Settings(Transform canvas, Window window)
+	static void Settings(Transform canvas, Transform menu, Window window)
 	{
 		GameObject go = Ui("Settings", canvas);
 		go.AddComponent<AudioSource>();
@@ -351,7 +353,7 @@ public static class Scenes
 		s.lanHelpText = "Both phones on the same network: one hosts, the other joins the host's address.";
 		s.knowBetaText = "This is a development build. Things may change or break.";
 		s.addCurrencySound = Clip("coins");
-		GameObject panel = Ui("SettingsPanel", go.transform, false);
+		GameObject panel = Ui("SettingsPanel", menu, false);
 		s.moveCameraWhileShooting = Ui("MoveCameraWhileShooting", panel.transform).AddComponent<Toggle>();
 		s.moveCameraWhileShooting.onValueChanged.AddListener(s.ToggleMoveCameraWhileShooting);
 		s.environmentImpactParticles = Ui("ImpactParticles", panel.transform).AddComponent<Toggle>();
@@ -362,7 +364,7 @@ public static class Scenes
 		s.musicVolumeSlider.onValueChanged.AddListener(s.OnMusicVolumeSliderChange);
 		s.sfxVolumeSlider = Ui("SfxVolume", panel.transform).AddComponent<Slider>();
 		s.sfxVolumeSlider.onValueChanged.AddListener(s.OnSFXVolumeSliderChange);
-		GameObject cloud = Ui("CloudSave", go.transform, false);
+		GameObject cloud = Ui("CloudSave", menu, false);
 		Label(cloud.transform, "Title", "Cloud Save");
 		s.cloudSaveStatusText = Label(cloud.transform, "Status");
 		s.upgradeProcess = Ui("UpgradeProcess", go.transform, false);
