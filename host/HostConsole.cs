@@ -61,7 +61,7 @@ public static class HostConsole
 			{
 				case "call": return AfterFrame(Call(words[1], words.Skip(2).ToArray()));
 				case "click": return AfterFrame(Click(rest));
-				case "type": Find<InputField>(f => true).text = rest; return string.Empty;
+				case "type": Find<InputField>(f => true).text = line.TrimStart().Length > 5 ? line.TrimStart().Substring(5) : string.Empty; return string.Empty;
 				case "slider": Find<Slider>(s => s.name == words[1]).value = Number(words[2]); return string.Empty;
 				case "toggle": Find<Toggle>(t => t.name == words[1]).isOn = words[2] == "on"; return string.Empty;
 				case "open": Object(words[1], rest).SetActive(true); return string.Empty;

@@ -14,6 +14,8 @@ public static class Scenes
 {
 	public static readonly string[] MapNames = { "Carnage", "Company", "Theater", "Villa", "Apocalypse", "Faller" };
 	public static string LanAddress = "127.0.0.1";
+	// Where the grenade and melee buttons and the two sticks sit, on the HUD and on the layout screen alike.
+	static readonly Vector3[] ControlPlaces = { new Vector3(300, -150, 0), new Vector3(380, -60, 0), new Vector3(-350, -200, 0), new Vector3(350, -200, 0) };
 	public static int LanPort = 7777;
 
 	public static void MainMenu()
@@ -322,10 +324,10 @@ public static class Scenes
 		GameObject go = Ui("ControlsReposition", parent, false);
 		Label(go.transform, "Title", "Drag the controls where you want them");
 		ControlsReposition c = go.AddComponent<ControlsReposition>();
-		c.grenadeButton = Draggable(go.transform, "GrenadeButton", new Vector3(300, -150, 0));
-		c.meleeButton = Draggable(go.transform, "MeleeButton", new Vector3(380, -60, 0));
-		c.leftJS = Draggable(go.transform, "LeftJS", new Vector3(-350, -200, 0));
-		c.rightJS = Draggable(go.transform, "RightJS", new Vector3(350, -200, 0));
+		c.grenadeButton = Draggable(go.transform, "GrenadeButton", ControlPlaces[0]);
+		c.meleeButton = Draggable(go.transform, "MeleeButton", ControlPlaces[1]);
+		c.leftJS = Draggable(go.transform, "LeftJS", ControlPlaces[2]);
+		c.rightJS = Draggable(go.transform, "RightJS", ControlPlaces[3]);
 		c.fixedJoysticksToggle = Ui("FixedJoysticks", go.transform).AddComponent<Toggle>();
 		c.fixedJoysticksToggle.onValueChanged.AddListener(c.ToggleFixedJoysticks);
 		c.shootSensitivitySlider = Ui("ShootSensitivity", go.transform).AddComponent<Slider>();
@@ -418,9 +420,9 @@ public static class Scenes
 		h.pickupButton.SetActive(false);
 		h.flagButton.SetActive(false);
 		h.overallFlagUI = Ui("Flags", t, false);
-		h.flag1 = Ui("Flag1", h.overallFlagUI.transform).AddComponent<Image>();
-		h.flag2 = Ui("Flag2", h.overallFlagUI.transform).AddComponent<Image>();
-		h.flag3 = Ui("Flag3", h.overallFlagUI.transform).AddComponent<Image>();
+		h.flag1 = Ui("FlagIcon1", h.overallFlagUI.transform).AddComponent<Image>();
+		h.flag2 = Ui("FlagIcon2", h.overallFlagUI.transform).AddComponent<Image>();
+		h.flag3 = Ui("FlagIcon3", h.overallFlagUI.transform).AddComponent<Image>();
 		h.overallProgressIndicator = Ui("Capturing", t, false);
 		Label(h.overallProgressIndicator.transform, "Text", "Capturing...");
 		h.progressImage = h.overallProgressIndicator.AddComponent<Image>();
@@ -435,6 +437,9 @@ public static class Scenes
 		controls.LeftJS.AddComponent<CnControls.SimpleJoystick>();
 		controls.RightJS = Ui("RightJS", t);
 		controls.RightJS.AddComponent<CnControls.SimpleJoystick>();
+		GameObject[] placed = { controls.GrenadeButton, controls.MeleeButton, controls.LeftJS, controls.RightJS, controls.BlastButton };
+		for (int i = 0; i < placed.Length; i++)
+			placed[i].transform.localPosition = ControlPlaces[i % 4];
 		controls.TutorialScreen = Ui("Tutorial", t, false);
 		Label(controls.TutorialScreen.transform, "Text", "Left stick moves, right stick aims and shoots.");
 		Button(controls.TutorialScreen.transform, "Got It", () => controls.TutorialScreen.SetActive(false));

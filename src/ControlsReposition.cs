@@ -45,7 +45,7 @@ public class ControlsReposition : MonoBehaviour
 			if (saved != Vector3.zero)
 			{
 				draggables[i].transform.localPosition = saved;
-				moved = true;
+				moved |= saved != defaultPositions[i];
 			}
 		}
 		if (restoreButton != null)
@@ -72,12 +72,14 @@ public class ControlsReposition : MonoBehaviour
 		Saver.SaveFloat("ShootSensitivity2", value);
 	}
 
+	// The default places are saved (not zero, which HUD.RefreshUI reads as "leave it where it is"),
+	// so the HUD's controls go back too.
 	public void RestoreDefaults()
 	{
 		for (int i = 0; i < draggables.Length; i++)
 		{
 			draggables[i].transform.localPosition = defaultPositions[i];
-			Saver.SaveVector3(keys[i], Vector3.zero);
+			Saver.SaveVector3(keys[i], defaultPositions[i]);
 		}
 		if (restoreButton != null)
 			restoreButton.SetActive(false);

@@ -21,15 +21,13 @@ public class NameAndCustomizerTests : GameTest
 		PastFirstStart();
 		Run("click Change Name");
 		Assert.Equal("Tester", UIManager.Instance.WindowManager.inputField.text);
-		UIManager.Instance.WindowManager.inputField.text = "  Ace Pilot \t";
-		Run("click Done");
+		Run("type   Ace Pilot \t", "click Done");
 		Assert.Equal("Ace Pilot", SettingsManager.NameOffline);
 
 		Boot();
 		Run("click Change Name");
 		Assert.Equal("Ace Pilot", UIManager.Instance.WindowManager.inputField.text);
-		UIManager.Instance.WindowManager.inputField.text = "   ";
-		Run("click Done");
+		Run("type    ", "click Done");
 		Assert.Equal("Ace Pilot", SettingsManager.NameOffline);
 		Assert.DoesNotContain("Enter your name", Screen);
 	}

@@ -101,7 +101,8 @@ namespace UnityEngine
             {
                 if (data != null) return data;
                 var p = UnityHost.PrefsPath;
-                data = p != null && File.Exists(p) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(p), opts) ?? new Store() : new Store();
+                var text = p != null && File.Exists(p) ? File.ReadAllText(p) : string.Empty;
+                data = text.Trim().Length > 0 ? JsonSerializer.Deserialize<Store>(text, opts) ?? new Store() : new Store();
                 return data;
             }
         }

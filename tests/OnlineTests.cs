@@ -1,0 +1,119 @@
+// Online play over the Google Play stand-in, where a room holds only the local user; and the base of
+// the tests that play such a match.
+using System;
+using GooglePlayGames.BasicApi.Multiplayer;
+using UnityEngine;
+using Xunit;
+
+public abstract class MatchTest : GameTest
+{
+	/// <summary>Signs in and plays a quick match of that type from the menu through both votes to its start.</summary>
+	protected void StartOnlineMatch(string type = "Deathmatch")
+	{
+		Run("click Sign In", "click " + type, "click Quick Match", "wait 10.5");
+		Assert.True(MatchManager.Instance.matchRunning, Screen);
+	}
+
+	protected static void WaitUntil(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += HostConsole.Step)
+			HostConsole.Wait(HostConsole.Step);
+		Assert.True(done(), Screen);
+	}
+
+	/// <summary>Holds the left stick towards the point until the local player stands there.</summary>
+	protected static void WalkTo(float x, float z)
+	{
+		for (int i = 0; i < 600; i++)
+		{
+			Vector3 d = new Vector3(x, 0, z) - Player.LocalInstance.transform.position;
+			d.y = 0;
+			if (d.magnitude < 0.3f)
+				break;
+			d = Vector3.ClampMagnitude(d, 1);
+			UnityHost.SetAxis("Horizontal", d.x);
+			UnityHost.SetAxis("Vertical", d.z);
+			HostConsole.Wait(HostConsole.Step);
+		}
+		UnityHost.SetAxis("Horizontal", 0);
+		UnityHost.SetAxis("Vertical", 0);
+		HostConsole.Wait(HostConsole.Step);
+	}
+}
+
+public class OnlineTests : MatchTest
+{
+	[Fact]
+	public void QuickMatchVotesLoadsTheChoiceRespawnsAfterAFallAndEndsWithRewardsAndTheNextRoundCountdown()
+	{
+		PastFirstStart();
+		Run("click Sign In", "click Team Deathmatch", "click Quick Match", "click Villa Vote");
+		Assert.Contains("Villa: Villa  1 Votes", Screen);
+		Run("wait 5", "click 5 Minutes Vote", "wait 5.5");
+		Assert.True(MatchManager.Instance.matchRunning);
+		Assert.Equal("Villa", MapManager.Instance.name);
+		Assert.Equal("5:00", HudManager.Instance.topMiddleText.text);
+
+		// Off the east edge, where the floor ends between the walls.
+		Player me = Player.LocalInstance;
+		UnityHost.SetAxis("Horizontal", 1);
+		WaitUntil(() => me.dead, 12);
+		UnityHost.SetAxis("Horizontal", 0);
+		Run("wait 5");
+		Assert.Contains("Respawning in", Screen);
+		Run("wait " + (GameManager.Instance.multiplayerRespawnTime - 5.5f));
+		Assert.True(me.dead);
+		Run("wait 1");
+		Assert.False(me.dead);
+		Assert.Equal(10, (int)me.health);
+		Assert.Contains(PlayersManager.Instance.spawnPoints, p => p.position == me.transform.position);
+
+		WaitUntil(() => !MatchManager.Instance.matchRunning, 300);
+		Assert.Equal("Issa Draw!!! Best Player is Player", HudManager.Instance.commonHeaderText.text);
+		Assert.Contains("Online Kill Bonus = 100 XP, 100 Black Gold", HudManager.Instance.rewardsDescriptionText.text);
+		Assert.Equal(300, SettingsManager.XP);
+		Assert.Equal(300, SettingsManager.BGOLD);
+		Assert.Contains("Starting | next | round | in | 15", Screen);
+
+		Run("click Exit", "wait 16");
+		Assert.Contains("[Single Player]", Screen);
+		Assert.DoesNotContain("Vote for a map", Screen);
+		Assert.False(HudManager.Instance.wholeRoundEndingScreen.activeInHierarchy);
+	}
+
+	[Fact]
+	public void InviteAndInboxNeedASignedInUserAndThenOpenTheMapVote()
+	{
+		PastFirstStart();
+		Run("click Invite");
+		Assert.Contains("You need to be logged in to play online.", Screen);
+		Run("click OK", "click Inbox");
+		Assert.Contains("Could not connect to a Google Play room.", Screen);
+		Run("click OK", "click Sign In", "click Invite");
+		Assert.Contains("Vote for a map", Screen);
+
+		// A sign-in is kept: the game signs in again when it starts.
+		Boot();
+		Run("click Inbox");
+		Assert.Contains("Vote for a map", Screen);
+	}
+
+	[Fact]
+	public void EveryoneLeavingEndsOnlyARunningRoundAndTheNextRoundFollowsTheCountdown()
+	{
+		PastFirstStart();
+		Participant other = new Participant("Other", "p_other", Participant.ParticipantStatus.Left, null, false);
+		Run("click Sign In");
+		GooglePlayConnection.Instance.OnParticipantLeft(other);
+		Assert.DoesNotContain("Everyone Left", Screen);
+
+		StartOnlineMatch();
+		GooglePlayConnection.Instance.OnPeersDisconnected(new[] { other.ParticipantId });
+		Assert.Contains("Every other player left.", Screen);
+		Run("click OK");
+		Assert.False(MatchManager.Instance.matchRunning);
+		Assert.Contains("Best Player is Player", HudManager.Instance.commonHeaderText.text);
+		Run("wait 15.5");
+		Assert.Contains("Vote for a map", Screen);
+	}
+}
