@@ -372,7 +372,7 @@ public static class Scenes
 		s.upgradeProcess = Ui("UpgradeProcess", go.transform, false);
 		s.upgradeBox = Ui("UpgradeBox", s.upgradeProcess.transform);
 		s.upgradeBoxMatter = Label(s.upgradeBox.transform, "Matter", "Sign in with Google Play to turn it into Black Gold with your cloud save, or choose No to convert it on this phone.");
-		Button(s.upgradeBox.transform, "Sign In", s.OnUpgradeBoxSignInButtonClicked);
+		Button(s.upgradeBox.transform, "Sign In And Convert", s.OnUpgradeBoxSignInButtonClicked);
 		Button(s.upgradeBox.transform, "No Thanks", s.OnUpgradeBoxNoButtonClicked);
 		s.upgradePleaseWaitScreen = Ui("PleaseWait", s.upgradeProcess.transform, false);
 		Label(s.upgradePleaseWaitScreen.transform, "Text", "Please wait...");

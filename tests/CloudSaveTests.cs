@@ -73,8 +73,7 @@ public class CloudSaveTests : GameTest
 	{
 		SettingsManager.XP = 900;
 		Boot();
-		// The upgrade box's own Sign In (the menu has one with the same label).
-		Run("call SettingsManager.OnUpgradeBoxSignInButtonClicked");
+		Run("click Sign In And Convert");
 		Assert.Equal(300, SettingsManager.BGOLD);
 		Assert.DoesNotContain("xp on this phone", Screen);
 		Run("click Cloud Save");
