@@ -84,8 +84,12 @@ public static class Program
 				else
 					Answer(line);
 			}
-			UnityHost.Frame(HostConsole.Step);
-			next += HostConsole.Step;
+			// Frames catch up with the clock when the machine falls behind (a few at a time).
+			for (int i = 0; i < 5 && next <= clock.Elapsed.TotalSeconds; i++)
+			{
+				UnityHost.Frame(HostConsole.Step);
+				next += HostConsole.Step;
+			}
 			int sleep = (int)((next - clock.Elapsed.TotalSeconds) * 1000);
 			if (sleep > 0)
 				Thread.Sleep(sleep);

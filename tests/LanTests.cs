@@ -19,8 +19,8 @@ public class LanTests : GameTest
 		double next = 0;
 		while (clock.Elapsed.TotalSeconds < seconds && !done())
 		{
-			HostConsole.Wait(HostConsole.Step);
-			next += HostConsole.Step;
+			for (int i = 0; i < 5 && next <= clock.Elapsed.TotalSeconds; i++, next += HostConsole.Step)
+				HostConsole.Wait(HostConsole.Step);
 			int sleep = (int)((next - clock.Elapsed.TotalSeconds) * 1000);
 			if (sleep > 0)
 				Thread.Sleep(sleep);
@@ -77,8 +77,10 @@ public class LanTests : GameTest
 			Assert.False(host.isLocal);
 			Assert.NotEqual(host.teamID, Player.LocalInstance.teamID);
 
+			// This copy placed the host's player at a spawn point of its own until the host's first position arrives.
+			RealTime(1.5f, () => false);
 			float x = host.transform.position.x;
-			Tell("click Pause", "type Team secret", "click Send Team", "type Hello there", "click Send All", "click Resume", "axis Horizontal 1", "wait 1", "axis Horizontal 0");
+			Tell("click Pause", "type Team secret", "click Send Team", "type Hello there", "click Send All", "click Resume", "axis Horizontal 1", "wait 2", "axis Horizontal 0");
 			RealTime(10, () => host.transform.position.x > x + 2 && HudManager.Instance.chatList.childCount > 0);
 			Assert.True(host.transform.position.x > x + 2, Screen);
 			Assert.Equal(new[] { "Hello there" }, HudManager.Instance.chatList.Cast<Transform>().Select(t => t.GetComponent<ChatListItem>().message.text.Trim()));

@@ -1,6 +1,5 @@
 // Stand-in for the Google Play Games plugin's real-time multiplayer API. There is no room server: every room
 // holds only the local user, and messages sent to all reach nobody.
-using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
@@ -11,10 +10,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
         void OnRoomSetupProgress(float percent);
         void OnRoomConnected(bool success);
         void OnLeftRoom();
-        void OnParticipantLeft(Participant participant);
-        void OnPeersConnected(string[] participantIds);
-        void OnPeersDisconnected(string[] participantIds);
-        void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data);
     }
 
     public interface IRealTimeMultiplayerClient
@@ -31,35 +26,22 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
     public class Player
     {
-        public Player(string displayName, string playerId, string avatarUrl)
-        {
-            userName = displayName;
-            id = playerId;
-            AvatarURL = avatarUrl;
-        }
-
-        public string userName { get; private set; }
-        public string id { get; private set; }
-        public string AvatarURL { get; private set; }
+        public Player(string displayName, string playerId, string avatarUrl) { }
     }
 
     public class Participant
     {
-        public enum ParticipantStatus { Invited, Joined, Declined, Left, ConnectionEstablished, Unknown }
+        public enum ParticipantStatus { Joined, Left }
 
         public Participant(string displayName, string participantId, ParticipantStatus status, Player player, bool connectedToRoom)
         {
             DisplayName = displayName;
             ParticipantId = participantId;
-            Status = status;
-            Player = player;
             IsConnectedToRoom = connectedToRoom;
         }
 
         public string DisplayName { get; private set; }
         public string ParticipantId { get; private set; }
-        public ParticipantStatus Status { get; private set; }
-        public Player Player { get; private set; }
         public bool IsConnectedToRoom { get; private set; }
 
         public override bool Equals(object obj)

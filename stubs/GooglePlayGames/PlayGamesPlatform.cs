@@ -34,23 +34,12 @@ namespace GooglePlayGames
         public ISavedGameClient SavedGame { get; private set; }
         public ILocalUser localUser { get { return user; } }
 
-        public void Authenticate(ILocalUser localUser, Action<bool> callback)
-        {
-            localUser.Authenticate(callback);
-        }
-
         // The game's boards hold win times in milliseconds, so the lowest score is the best.
         public void ReportScore(long score, string board, Action<bool> callback)
         {
             long old;
             if (user.authenticated && (!best.TryGetValue(board, out old) || score < old)) best[board] = score;
             if (callback != null) callback(user.authenticated);
-        }
-
-        public void ShowLeaderboardUI()
-        {
-            if (best.Count == 0) Debug.Log("Leaderboards: no scores yet");
-            foreach (string board in best.Keys) ShowLeaderboardUI(board);
         }
 
         public void ShowLeaderboardUI(string board)

@@ -13,8 +13,8 @@ namespace GooglePlayGames.BasicApi
 namespace GooglePlayGames.BasicApi.SavedGame
 {
     public enum ConflictResolutionStrategy { UseLongestPlaytime }
-    public enum SavedGameRequestStatus { Success, TimeoutError, AuthenticationError, BadInputError, InternalError }
-    public enum SelectUIStatus { SavedGameSelected, UserClosedUI, InternalError, TimeoutError, AuthenticationError, BadInputError }
+    public enum SavedGameRequestStatus { Success, AuthenticationError, InternalError }
+    public enum SelectUIStatus { SavedGameSelected, UserClosedUI, AuthenticationError }
 
     public interface ISavedGameMetadata
     {

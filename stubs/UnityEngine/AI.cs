@@ -5,18 +5,13 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
-        public bool updateRotation = true, updatePosition = true, autoBraking = true;
+        public float speed = 3.5f, stoppingDistance;
+        public bool updateRotation = true, updatePosition = true;
         bool m_HasPath, m_Stopped;
         Vector3 m_Destination, m_Velocity;
 
-        public bool isStopped { get => m_Stopped; set => m_Stopped = value; }
         public void Stop() => m_Stopped = true;
         public void Resume() => m_Stopped = false;
-        public bool hasPath => m_HasPath;
-        public bool pathPending => false;
-        public bool isOnNavMesh => isActiveAndEnabled;
-        public Vector3 destination { get => m_HasPath ? m_Destination : transform.position; set => SetDestination(value); }
         public Vector3 velocity => isActiveAndEnabled && !m_Stopped ? m_Velocity : Vector3.zero;
         public float remainingDistance { get { if (!m_HasPath) return 0; var d = m_Destination - transform.position; d.y = 0; return d.magnitude; } }
 
@@ -27,8 +22,6 @@ namespace UnityEngine.AI
             m_HasPath = true;
             return true;
         }
-        public void ResetPath() { m_HasPath = false; m_Velocity = Vector3.zero; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
 
         internal static void MoveAll()
         {

@@ -27,7 +27,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string tag) => this.tag == tag;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => !isAsset && ActiveChain;
         internal bool ActiveChain
@@ -79,8 +78,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in components) if (c is T t && !c.destroyed) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
-        public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in components) if (c is T t && !c.destroyed) l.Add(t); return l.ToArray(); }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) l.Add(c); return l.ToArray(); }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -89,12 +86,6 @@ namespace UnityEngine
             Collect(m_Transform, includeInactive, l, true);
             return l.Count > 0 ? l[0] : default;
         }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            var l = new List<Component>();
-            Collect(m_Transform, includeInactive, l, true, type);
-            return l.Count > 0 ? l[0] : null;
-        }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -102,7 +93,6 @@ namespace UnityEngine
             Collect(m_Transform, includeInactive, l, false);
             return l.ToArray();
         }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); Collect(m_Transform, includeInactive, result, false); }
 
         static bool Collect<T>(Transform t, bool includeInactive, List<T> into, bool first, Type type = null)
         {
@@ -127,13 +117,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (var t = m_Transform; !ReferenceEquals(t, null); t = t.m_Parent)
-                if (includeInactive || t.go.ActiveChain) l.AddRange(t.go.GetComponents<T>());
-            return l.ToArray();
         }
 
         public static GameObject Find(string name)
@@ -162,6 +145,5 @@ namespace UnityEngine
             return l.ToArray();
         }
         public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
     }
 }

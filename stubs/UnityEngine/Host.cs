@@ -12,7 +12,6 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build)
         {
             Runtime.scenes[name] = build;
-            if (!Runtime.sceneOrder.Contains(name)) Runtime.sceneOrder.Add(name);
         }
 
         public static GameObject CreatePrefab(string name, Action<GameObject> build)
@@ -46,7 +45,6 @@ namespace UnityEngine
             AudioListener.volume = 1;
             Random.Reseed();
             PlayerPrefs.Drop();
-            EventSystems.EventSystem.current = null;
         }
     }
 }

@@ -44,16 +44,5 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, plain);
-
-        // Only the members present in the text are written.
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            var ti = plain.GetTypeInfo(objectToOverwrite.GetType());
-            using var doc = JsonDocument.Parse(json);
-            foreach (var el in doc.RootElement.EnumerateObject())
-                foreach (var p in ti.Properties)
-                    if (p.Name == el.Name && p.Set != null) { p.Set(objectToOverwrite, el.Value.Deserialize(p.PropertyType, plain)); break; }
-        }
     }
 }

@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine.MonoBehaviour, coroutines, yield instructions and invokes (the Unity engine is the host; this is a plain replacement).
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -38,7 +36,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(IEnumerator routine) { foreach (var co in routines.ToArray()) if (ReferenceEquals(co.root, routine)) co.Stop(); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) routine.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var co in routines.ToArray()) if (co.method == methodName) co.Stop(); }
         public void StopAllCoroutines() { foreach (var co in routines.ToArray()) co.Stop(); }
 
@@ -46,7 +43,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Runtime.invokes.Add(new Runtime.Invocation { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
         public void CancelInvoke() { foreach (var i in Runtime.invokes) if (ReferenceEquals(i.owner, this)) i.cancelled = true; }
         public void CancelInvoke(string methodName) { foreach (var i in Runtime.invokes) if (ReferenceEquals(i.owner, this) && i.method == methodName) i.cancelled = true; }
-        public bool IsInvoking() { foreach (var i in Runtime.invokes) if (ReferenceEquals(i.owner, this) && !i.cancelled) return true; return false; }
         public bool IsInvoking(string methodName) { foreach (var i in Runtime.invokes) if (ReferenceEquals(i.owner, this) && !i.cancelled && i.method == methodName) return true; return false; }
     }
 
@@ -73,41 +69,4 @@ namespace UnityEngine
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    // Unity runs these as nested enumerators: the coroutine waits a frame while keepWaiting holds.
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime;
-        float end = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (end < 0) end = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < end) return true;
-                end = -1;
-                return false;
-            }
-        }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> p;
-        public WaitUntil(Func<bool> predicate) { p = predicate; }
-        public override bool keepWaiting => !p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> p;
-        public WaitWhile(Func<bool> predicate) { p = predicate; }
-        public override bool keepWaiting => p();
-    }
 }

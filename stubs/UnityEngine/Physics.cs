@@ -4,22 +4,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
+    public enum RigidbodyInterpolation { None = 0 }
     [Flags]
     public enum RigidbodyConstraints
     {
         None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeRotation = 112
     }
 
     public class PhysicMaterial : Object
     {
-        public float bounciness, dynamicFriction = 0.6f, staticFriction = 0.6f;
         public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
     }
 
     public abstract class Collider : Component
@@ -30,7 +27,6 @@ namespace UnityEngine
         internal Vector3 bmin, bmax; // box during a physics step
         internal Rigidbody rb;       // attached body during a physics step
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public PhysicMaterial sharedMaterial { get => material; set => material = value; }
         public Rigidbody attachedRigidbody
         {
             get
@@ -39,7 +35,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public Bounds bounds { get { Box(out var a, out var b); return new Bounds((a + b) * 0.5f, b - a); } }
         internal bool Live => !destroyed && m_Enabled && go.activeInHierarchy;
         internal abstract void Box(out Vector3 min, out Vector3 max);
 
@@ -98,18 +93,9 @@ namespace UnityEngine
         public bool useGravity = true, isKinematic, detectCollisions = true;
         public RigidbodyConstraints constraints;
         public RigidbodyInterpolation interpolation;
-        public CollisionDetectionMode collisionDetectionMode;
         Vector3 m_Velocity, m_AngularVelocity;
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public bool freezeRotation
-        {
-            get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
-            set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation;
-        }
-        public void MovePosition(Vector3 position) => transform.position = position;
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 
         Vector3 Delta(Vector3 f, ForceMode mode) =>
@@ -117,12 +103,8 @@ namespace UnityEngine
             mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime :
             mode == ForceMode.Impulse ? f / mass : f;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) m_Velocity += Delta(force, mode); }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) => AddForce(force, mode);
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) m_AngularVelocity += Delta(torque, mode); }
-        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
         // an impulse away from the (lowered) explosion point, fading to nothing at the radius
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
         {
@@ -134,9 +116,6 @@ namespace UnityEngine
             var dir = d.sqrMagnitude > 1e-12f ? d.normalized : Vector3.up;
             m_Velocity += dir * (explosionForce * (explosionRadius > 0 ? 1 - dist / explosionRadius : 1) / mass);
         }
-        public void Sleep() { m_Velocity = m_AngularVelocity = Vector3.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() => false;
 
         internal void Integrate(float dt, List<Collider> statics)
         {
@@ -194,9 +173,8 @@ namespace UnityEngine
     public class Joint : Component
     {
         public Rigidbody connectedBody;
-        public Vector3 anchor, axis = Vector3.right, connectedAnchor;
+        public Vector3 anchor, axis = Vector3.right;
         public float breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
-        public bool enableCollision, autoConfigureConnectedAnchor = true;
     }
 
     [RequireComponent(typeof(Rigidbody))]
@@ -205,7 +183,6 @@ namespace UnityEngine
         public Vector3 swingAxis = Vector3.up;
         public SoftJointLimit lowTwistLimit, highTwistLimit, swing1Limit, swing2Limit;
         public SoftJointLimitSpring twistLimitSpring, swingLimitSpring;
-        public bool enableProjection;
     }
 
     public struct SoftJointLimit { public float limit, bounciness, contactDistance; }
@@ -214,13 +191,8 @@ namespace UnityEngine
     public class Collision
     {
         readonly Collider other;
-        readonly Vector3 relVel;
-        internal Collision(Collider other, Vector3 relativeVelocity) { this.other = other; relVel = relativeVelocity; }
-        public Collider collider => other;
+        internal Collision(Collider other) { this.other = other; }
         public GameObject gameObject => other.gameObject;
-        public Transform transform => other.transform;
-        public Rigidbody rigidbody => other.attachedRigidbody;
-        public Vector3 relativeVelocity => relVel;
     }
 
     public struct RaycastHit
@@ -230,12 +202,11 @@ namespace UnityEngine
         public float distance;
         public Collider collider => m_Collider;
         public Transform transform => m_Collider == null ? null : m_Collider.transform;
-        public Rigidbody rigidbody => m_Collider == null ? null : m_Collider.attachedRigidbody;
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+        public const int DefaultRaycastLayers = -5, AllLayers = -1;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
         public static bool queriesHitTriggers { get; set; } = true;
         const float Skin = 0.01f;
@@ -288,22 +259,16 @@ namespace UnityEngine
             return hits;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Cast(origin, direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             var h = Cast(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
             hitInfo = h.Count > 0 ? h[0] : default;
             return h.Count > 0;
         }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
             Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
             Cast(origin, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
@@ -379,9 +344,8 @@ namespace UnityEngine
                 if (!oldContacts.ContainsKey(kv.Key))
                 {
                     var (a, b) = kv.Value;
-                    var rel = (a.rb != null ? a.rb.velocity : Vector3.zero) - (b.rb != null ? b.rb.velocity : Vector3.zero);
-                    Notify("OnCollisionEnter", a, new Collision(b, rel));
-                    Notify("OnCollisionEnter", b, new Collision(a, -rel));
+                    Notify("OnCollisionEnter", a, new Collision(b));
+                    Notify("OnCollisionEnter", b, new Collision(a));
                 }
         }
     }

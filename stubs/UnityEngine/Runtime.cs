@@ -449,9 +449,8 @@ namespace UnityEngine
 
         // ---- scenes and frames ----
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static readonly List<string> sceneOrder = new List<string>();
         internal static string pendingScene;
-        internal static SceneManagement.Scene activeScene = new SceneManagement.Scene("", -1);
+        internal static SceneManagement.Scene activeScene = new SceneManagement.Scene("");
 
         static void ProcessSceneLoad()
         {
@@ -460,7 +459,7 @@ namespace UnityEngine
             pendingScene = null;
             foreach (var g in objects.ToArray())
                 if (!g.destroyed && ReferenceEquals(g.transform.m_Parent, null) && !g.keepOnLoad) DestroyTree(g);
-            activeScene = new SceneManagement.Scene(name, sceneOrder.IndexOf(name));
+            activeScene = new SceneManagement.Scene(name);
             BeginDefer();
             try { scenes[name](); }
             catch (Exception e) { Debug.LogException(e); }
@@ -470,8 +469,6 @@ namespace UnityEngine
         internal static void Frame(float dt)
         {
             Time.frameCount++;
-            Time.udt = dt;
-            Time.ut += dt;
             Time.dt = dt * Time.timeScale;
             Time.t += Time.dt;
             Input.BeginFrame();
@@ -512,9 +509,9 @@ namespace UnityEngine
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pending.Clear(); pendingSet.Clear();
             deferDepth = assetDepth = fixedSteps = 0;
             fixedAcc = 0;
-            scenes.Clear(); sceneOrder.Clear();
+            scenes.Clear();
             pendingScene = null;
-            activeScene = new SceneManagement.Scene("", -1);
+            activeScene = new SceneManagement.Scene("");
             Time.Reset();
             Input.Reset();
             Physics.Reset();

@@ -1,16 +1,12 @@
-// Stand-in for UnityEngine.UI (and Canvas, CanvasGroup): the widgets' values and events, nothing drawn.
+// Stand-in for UnityEngine.UI (and CanvasGroup): the widgets' values and events, nothing drawn.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    [RequireComponent(typeof(RectTransform))]
-    public class Canvas : Behaviour { }
-
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
     }
 }
 
@@ -29,15 +25,11 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
         public Sprite sprite;
-        public Type type;
-        public bool preserveAspect;
         [SerializeField] float m_FillAmount = 1;
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
@@ -60,9 +52,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_MinValue, m_MaxValue = 1, m_Value;
         [SerializeField] bool m_WholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
         void Set(float v)
         {
@@ -88,10 +77,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string> { }
         public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public string text
         {
