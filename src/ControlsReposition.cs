@@ -11,9 +11,8 @@ public class ControlsReposition : MonoBehaviour
 
 	public UNCDraggable grenadeButton, meleeButton, leftJS, rightJS;
 	public Toggle fixedJoysticksToggle;
-	// Optional.
 	public Slider shootSensitivitySlider;
-	// Optional; shown while the layout differs from the default.
+	// Shown while the layout differs from the default.
 	public GameObject restoreButton;
 
 	static readonly string[] keys = { "GrenadeButtonPosition2", "MeleeButtonPosition2", "LeftJSPosition2", "RightJSPosition2" };
@@ -48,18 +47,15 @@ public class ControlsReposition : MonoBehaviour
 				moved |= saved != defaultPositions[i];
 			}
 		}
-		if (restoreButton != null)
-			restoreButton.SetActive(moved);
+		restoreButton.SetActive(moved);
 
 		fixedJoysticksToggle.isOn = SettingsManager.FixedJoysticks;
-		if (shootSensitivitySlider != null)
-			shootSensitivitySlider.value = Saver.GetFloat("ShootSensitivity2", 0.8f);
+		shootSensitivitySlider.value = Saver.GetFloat("ShootSensitivity2", 0.8f);
 	}
 
 	public void SetDirty()
 	{
-		if (restoreButton != null)
-			restoreButton.SetActive(true);
+		restoreButton.SetActive(true);
 	}
 
 	public void ToggleFixedJoysticks(bool value)
@@ -81,7 +77,6 @@ public class ControlsReposition : MonoBehaviour
 			draggables[i].transform.localPosition = defaultPositions[i];
 			Saver.SaveVector3(keys[i], defaultPositions[i]);
 		}
-		if (restoreButton != null)
-			restoreButton.SetActive(false);
+		restoreButton.SetActive(false);
 	}
 }

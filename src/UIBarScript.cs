@@ -7,13 +7,12 @@ using UnityEngine.UI;
 public class UIBarScript : MonoBehaviour
 {
 	public Image fillImage;
-	// Optional; shows "value/max" when set.
+	// Shows "value/max".
 	public Text valueText;
 
 	public void UpdateValue(int value, int max)
 	{
 		fillImage.fillAmount = (float)value / max;
-		if (valueText != null)
-			valueText.text = value + "/" + max;
+		valueText.text = value + "/" + max;
 	}
 }
