@@ -188,9 +188,9 @@ public static class Scenes
 		GameObject settings = menu.Find("SettingsPanel").gameObject, cloud = menu.Find("CloudSave").gameObject;
 		Button(menu, "Change Name", () => UIManager.Instance.OnClickChangeNameButton());
 		Button(menu, "Customize", () => UIManager.Instance.wholeCharacterCustomizer.SetActive(true));
-		Button(menu, "Primary Weapon", () => UIManager.Instance.WeaponSelector.SelectPrimaryWeapon());
-		Button(menu, "Secondary Weapon", () => UIManager.Instance.WeaponSelector.SelectSecondaryWeapon());
-		Button(menu, "Throwable", () => UIManager.Instance.WeaponSelector.SelectThrowableWeapon());
+		Button(menu, "Primary Weapon", () => UIManager.Instance.WeaponSelector.SelectPrimaryWeapon(UIManager.Instance.WeaponSelector.RefreshBlackGoldCount));
+		Button(menu, "Secondary Weapon", () => UIManager.Instance.WeaponSelector.SelectSecondaryWeapon(UIManager.Instance.WeaponSelector.RefreshBlackGoldCount));
+		Button(menu, "Throwable", () => UIManager.Instance.WeaponSelector.SelectThrowableWeapon(UIManager.Instance.WeaponSelector.RefreshBlackGoldCount));
 		Button(menu, "Black Gold", () => UIManager.Instance.ShowIAPScreen());
 		Button(menu, "Settings", () => settings.SetActive(!settings.activeSelf));
 		Button(menu, "Controls", () => menu.Find("ControlsReposition").gameObject.SetActive(true));
@@ -392,7 +392,6 @@ public static class Scenes
 		HUD controls = c.AddComponent<HUD>();
 		h.healthBar = Ui("HealthBar", t).AddComponent<UIBarScript>();
 		h.healthBar.fillImage = h.healthBar.gameObject.AddComponent<Image>();
-		h.healthBar.valueText = Label(h.healthBar.transform, "Health");
 		h.rotateReloadSprite = Ui("Reloading", t).AddComponent<RotateSprite>();
 		h.rotateReloadSprite.enabled = false;
 		h.topMiddleText = Label(t, "TopMiddle");

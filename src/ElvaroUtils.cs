@@ -9,11 +9,11 @@ public class ElvaroUtils
 	}
 
 	/// <summary>
-	/// "RRGGBBAA", or "RRGGBB" for an opaque colour.
+	/// "RRGGBBAA".
 	/// </summary>
 	public static Color HexToColor(string hex)
 	{
-		return new Color(Channel(hex, 0), Channel(hex, 2), Channel(hex, 4), hex.Length >= 8 ? Channel(hex, 6) : 1f);
+		return new Color(Channel(hex, 0), Channel(hex, 2), Channel(hex, 4), Channel(hex, 6));
 	}
 
 	public static string ColorToHex(Color color)

@@ -14,17 +14,11 @@ public static class GooglePlaySaver
 
     public static void ShowLeaderboard(string name)
     {
-        if (Social.localUser.authenticated)
-            PlayGamesPlatform.Instance.ShowLeaderboardUI(name);
-        else
-            Debug.Log("Sign in with Google Play to see the leaderboards.");
+        PlayGamesPlatform.Instance.ShowLeaderboardUI(name);
     }
 
     public static void PostSinglePlayerTime(string sceneName, int difficulty, long milliseconds)
     {
-        if (!Social.localUser.authenticated)
-            return;
-
         string board = GetLeaderboardName(sceneName, difficulty);
         Social.ReportScore(milliseconds, board, success => Debug.Log("Win time " + milliseconds + " ms posted to " + board + ": " + success));
     }

@@ -195,11 +195,9 @@ public class MyNetManager : MonoBehaviour
     void OnHello(Peer p, uint version, string name)
     {
         uint mine = GameManager.Instance.compatibleMultiplayerVersion;
-        string refusal = version != mine
-            ? "The versions differ: the host plays LAN version " + mine + ", this game has version " + version + ". Both need the same version."
-            : started ? "The match has already started." : null;
-        if (refusal != null)
+        if (version != mine)
         {
+            string refusal = "The versions differ: the host plays LAN version " + mine + ", this game has version " + version + ". Both need the same version.";
             print("Refused " + name + ": " + refusal);
             Send(p, Frame(FRefuse, w => w.Write(refusal)));
             peers.Remove(p);
@@ -379,11 +377,6 @@ public class MyNetManager : MonoBehaviour
             p.client.Close();
         }
         peers.Clear();
-    }
-
-    void OnApplicationQuit()
-    {
-        Close();
     }
 
     void OnDestroy()

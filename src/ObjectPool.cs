@@ -29,8 +29,6 @@ public class ObjectPool : MonoBehaviour
             return null;
 
         List<GameObject> pooled = GetPooled(objectType);
-        // Objects destroyed while pooled (a scene change, DestroyChildren) are dropped.
-        pooled.RemoveAll(o => o == null);
         if (pooled.Count > 0)
         {
             GameObject obj = pooled[pooled.Count - 1];

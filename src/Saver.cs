@@ -121,7 +121,6 @@ public class Saver
         SaveInt("res", data.res);
         SaveInt("saveVersion", GameManager.Instance.CompatibleSaveVersion);
 
-        if (GunDatabase.Instance != null)
-            GunDatabase.Instance.Refresh();
+        GunDatabase.Instance.Refresh();
     }
 }

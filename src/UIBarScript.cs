@@ -7,12 +7,9 @@ using UnityEngine.UI;
 public class UIBarScript : MonoBehaviour
 {
 	public Image fillImage;
-	// Shows "value/max".
-	public Text valueText;
 
 	public void UpdateValue(int value, int max)
 	{
 		fillImage.fillAmount = (float)value / max;
-		valueText.text = value + "/" + max;
 	}
 }

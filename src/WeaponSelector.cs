@@ -215,13 +215,6 @@ public class WeaponSelector : MonoBehaviour
 		this.refreshUI = refreshUI;
 	}
 
-	// The menu's buttons can pass no delegate: they open the selector with the Black Gold count as the UI to refresh.
-	public void SelectPrimaryWeapon () { SelectPrimaryWeapon (RefreshBlackGoldCount); }
-
-	public void SelectSecondaryWeapon () { SelectSecondaryWeapon (RefreshBlackGoldCount); }
-
-	public void SelectThrowableWeapon () { SelectThrowableWeapon (RefreshBlackGoldCount); }
-
 	public void SelectSecondaryWeapon (RefreshUI refreshUI)
 	{
 		selectPrimary = false;

@@ -59,6 +59,9 @@ public abstract class GameTest : IDisposable
 
 	protected static string Screen => HostConsole.Screen();
 
+	/// <summary>The first active component of that type in the scene, or null.</summary>
+	protected static T Active<T>() where T : Component => UnityHost.SceneRoots.SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault();
+
 	/// <summary>Clicks through the first-start prompts: the notice, the name, the upgrade offer and the customizer (saved).</summary>
 	protected void PastFirstStart(string name = "Tester")
 	{

@@ -38,7 +38,7 @@ public class MechanicsTests : GameTest
 		Drop("HealthPickup", Me.transform.position);
 		Run("wait 0.1");
 		Assert.Equal(10, (int)Me.health);
-		Assert.Contains("HealthBar: 10/10", Screen);
+		Assert.Equal(1f, Hud.healthBar.fillImage.fillAmount);
 
 		// In the south-west corner no soldier is within earshot of the shots.
 		Me.transform.position = new Vector3(-17, 0, -17);
@@ -68,12 +68,12 @@ public class MechanicsTests : GameTest
 		Run("press Grenade");
 		Assert.Equal(("7", 19), (Hud.throwableAmmoText.text, SettingsManager.GRENADES));
 		Run("wait 1", "axis Vertical -1", "wait 1.2", "axis Vertical 0");
-		Vector3 blast = Object.FindObjectOfType<GrenadeExplode>().transform.position;
+		Vector3 blast = Active<GrenadeExplode>().transform.position;
 		Assert.InRange(blast.z - Me.transform.position.z, 10, 25);
 		Soldier(1).transform.position = new Vector3(blast.x + 1.5f, 0, blast.z);
 		Soldier(2).transform.position = new Vector3(blast.x, 0, blast.z + 7);
 		Run("wait 0.4");
-		Assert.Null(Object.FindObjectOfType<GrenadeExplode>());
+		Assert.Null(Active<GrenadeExplode>());
 		Assert.InRange((int)Soldier(1).health, 1, 9);
 		Assert.Equal(10, (int)Soldier(2).health);
 		Run("wait 2");
@@ -117,10 +117,10 @@ public class MechanicsTests : GameTest
 		Run("axis Vertical 0.3", "wait 0.2", "axis Vertical 0", "press Grenade", "wait 3");
 		Assert.Equal(("7", 9), (Hud.throwableAmmoText.text, SettingsManager.C4s));
 		Assert.Contains("[Blast]", Screen);
-		Vector3 c4 = Object.FindObjectOfType<C4Explode>().transform.position;
+		Vector3 c4 = Active<C4Explode>().transform.position;
 		Soldier(1).transform.position = new Vector3(c4.x + 1.5f, 0, c4.z);
 		Run("click Blast", "wait 0.1");
-		Assert.Null(Object.FindObjectOfType<C4Explode>());
+		Assert.Null(Active<C4Explode>());
 		Assert.InRange((int)Soldier(1).health, 1, 9);
 		Assert.DoesNotContain("[Blast]", Screen);
 	}

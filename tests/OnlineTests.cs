@@ -30,7 +30,7 @@ public abstract class MatchTest : GameTest
 			d.y = 0;
 			if (d.magnitude < 0.3f)
 				break;
-			d = Vector3.ClampMagnitude(d, 1);
+			d = d.magnitude > 1 ? d.normalized : d;
 			UnityHost.SetAxis("Horizontal", d.x);
 			UnityHost.SetAxis("Vertical", d.z);
 			HostConsole.Wait(HostConsole.Step);

@@ -6,7 +6,7 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f, stoppingDistance;
-        public bool updateRotation = true, updatePosition = true;
+        public bool updateRotation = true;
         bool m_HasPath, m_Stopped;
         Vector3 m_Destination, m_Velocity;
 
@@ -38,7 +38,7 @@ namespace UnityEngine.AI
             var dist = to.magnitude;
             if (dist <= stoppingDistance || dist < 1e-4f) return;
             var move = to / dist * Math.Min(speed * dt, dist - stoppingDistance);
-            if (updatePosition) transform.position = p + move;
+            transform.position = p + move;
             m_Velocity = move / dt;
             if (updateRotation && move.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(move);
         }

@@ -10,12 +10,9 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions plain = Make(false), pretty = Make(true);
-
-        static JsonSerializerOptions Make(bool indent) => new JsonSerializerOptions
+        static readonly JsonSerializerOptions plain = new JsonSerializerOptions
         {
             IncludeFields = true,
-            WriteIndented = indent,
             NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
             TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { Modify } }
         };
@@ -40,8 +37,7 @@ namespace UnityEngine
                 }
         }
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
+        public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), plain);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, plain);
     }

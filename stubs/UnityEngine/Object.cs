@@ -44,19 +44,6 @@ namespace UnityEngine
             else go.keepOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) { var a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var r = new List<Object>();
-            foreach (var go in Runtime.objects)
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) r.Add(go);
-                foreach (var c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) r.Add(c);
-            }
-            return r.ToArray();
-        }
     }
 
     public class ScriptableObject : Object

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
     public enum RigidbodyInterpolation { None = 0 }
     [Flags]
@@ -95,12 +95,10 @@ namespace UnityEngine
         public RigidbodyInterpolation interpolation;
         Vector3 m_Velocity, m_AngularVelocity;
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 
         Vector3 Delta(Vector3 f, ForceMode mode) =>
             mode == ForceMode.Force ? f / mass * Time.fixedDeltaTime :
-            mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime :
             mode == ForceMode.Impulse ? f / mass : f;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) m_Velocity += Delta(force, mode); }
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) => AddForce(force, mode);
@@ -109,7 +107,7 @@ namespace UnityEngine
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
-            var p = position;
+            var p = transform.position;
             var dist = Vector3.Distance(p, explosionPosition);
             if (explosionRadius > 0 && dist > explosionRadius) return;
             var d = p - (explosionPosition - Vector3.up * upwardsModifier);
@@ -185,7 +183,7 @@ namespace UnityEngine
         public SoftJointLimitSpring twistLimitSpring, swingLimitSpring;
     }
 
-    public struct SoftJointLimit { public float limit, bounciness, contactDistance; }
+    public struct SoftJointLimit { public float limit, bounciness; }
     public struct SoftJointLimitSpring { public float spring, damper; }
 
     public class Collision
@@ -208,20 +206,18 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = -5, AllLayers = -1;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-        public static bool queriesHitTriggers { get; set; } = true;
         const float Skin = 0.01f;
         static Dictionary<long, (Collider a, Collider b)> triggers = new Dictionary<long, (Collider, Collider)>(), contacts = new Dictionary<long, (Collider, Collider)>();
 
         internal static void Reset()
         {
             gravity = new Vector3(0, -9.81f, 0);
-            queriesHitTriggers = true;
             triggers.Clear(); contacts.Clear();
         }
 
         static bool Eligible(Collider c, int mask, QueryTriggerInteraction q) =>
             c.Live && (mask & (1 << c.go.layer)) != 0 &&
-            (!c.isTrigger || q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            (!c.isTrigger || q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal);
 
         // slab test; a ray starting inside the box does not hit it
         static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t, out Vector3 n)

@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are the ones the host registered; a load happens at the end of the frame.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0 }
-
     public struct Scene
     {
         readonly string m_Name;
@@ -13,8 +11,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() => Runtime.activeScene;
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
             if (!Runtime.scenes.ContainsKey(sceneName)) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings."); return; }
             Runtime.pendingScene = sceneName;

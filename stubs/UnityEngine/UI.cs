@@ -50,13 +50,11 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue, m_MaxValue = 1, m_Value;
-        [SerializeField] bool m_WholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
         public float value { get => m_Value; set => Set(value); }
         void Set(float v)
         {
             v = Mathf.Clamp(v, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
             onValueChanged.Invoke(v);
