@@ -222,14 +222,16 @@ public static class Prefabs
 
 		player.speed = 4;
 		gunController.weaponPosition = Obj("WeaponPosition", go.transform, new Vector3(0.25f, 1.4f, 0.3f)).transform;
-		// The AI rig carries its ragdoll ready-made under "Bip001 Pelvis", switched off while alive.
+		// The AI rig carries its ragdoll ready-made under "Bip001 Pelvis", switched off while alive: two
+		// jointed bodies that share the 80 kg of a whole ragdoll (as Ragdo builds for the player).
 		GameObject pelvis = Obj("Bip001 Pelvis", go.transform, new Vector3(0, 1, 0));
-		Body(pelvis, 12, true, false);
+		Rigidbody pelvisBody = Body(pelvis, 40, true, false);
 		Box<BoxCollider>(pelvis, new Vector3(0.3f, 0.3f, 0.2f));
 		Obj("Hips", pelvis.transform);
 		GameObject spine = Obj("Bip001 Spine", pelvis.transform, new Vector3(0, 0.4f, 0));
-		Body(spine, 12, true, false);
+		Body(spine, 40, true, false);
 		Box<BoxCollider>(spine, new Vector3(0.35f, 0.4f, 0.2f));
+		spine.AddComponent<CharacterJoint>().connectedBody = pelvisBody;
 
 		NavMeshAgent agent = go.AddComponent<NavMeshAgent>();
 		agent.speed = 3;

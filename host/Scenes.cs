@@ -380,6 +380,11 @@ public static class Scenes
 		Label(s.wholeBlackGoldScreen.transform, "Title", "Black Gold");
 		s.blackGoldAmountText = Label(s.wholeBlackGoldScreen.transform, "Amount");
 		Button(s.wholeBlackGoldScreen.transform, "Collect", () => s.wholeBlackGoldScreen.SetActive(false));
+		// The menu's settings panel carries a SettingsManager of its own, so each time it opens its OnEnable
+		// puts the current values on the controls; the one above, always active, stays Instance.
+		SettingsManager shown = panel.AddComponent<SettingsManager>();
+		foreach (FieldInfo f in typeof(SettingsManager).GetFields(BindingFlags.Public | BindingFlags.Instance))
+			f.SetValue(shown, f.GetValue(s));
 	}
 
 	static HudManager Hud(Transform canvas)

@@ -403,7 +403,7 @@ public class CharacterCustomizer : MonoBehaviour
 	public void SetHat(int index)
     {
 		// Index 0 removes the hat in both branches. For colourable entries the picker is seeded
-		// from the first overlay in snHat.
+		// from the first overlay in snHat, or white (a new overlay's colour) when no hat is worn.
 		Hat hat = hats[index];
 		if (!hat.isColorable)
 		{
@@ -426,7 +426,7 @@ public class CharacterCustomizer : MonoBehaviour
 		}
 		else
 		{
-			UIManager.Instance.WindowManager.ShowColorSelectWindow(umaData.umaRecipe.GetSlot(snHat).GetOverlay(0).GetColor(0), delegate (Color color) {
+			UIManager.Instance.WindowManager.ShowColorSelectWindow(umaData.umaRecipe.GetSlot(snHat)?.GetOverlay(0).GetColor(0) ?? Color.white, delegate (Color color) {
 
 				if (index == 0)
 				{
@@ -637,7 +637,8 @@ public class CharacterCustomizer : MonoBehaviour
 
 	void ColorOverlay(int slotNumber, string overlayName, Color color)
 	{
-		umaData.umaRecipe.slotDataList[slotNumber].SetOverlayColor(color, overlayName);
+		// A slot the top removed (the hands under FULLSLEEVEWITHHANDS) has nothing to colour.
+		umaData.umaRecipe.slotDataList[slotNumber]?.SetOverlayColor(color, overlayName);
 	}
 
 	void SetSlot(int slotnumber, string SlotName)

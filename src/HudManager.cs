@@ -684,6 +684,7 @@ public class HudManager : MonoBehaviour
 
         if (MatchManager.ProceedToNextRound)
         {
+            MatchManager.ProceedToNextRound = false;
             GameManager.Instance.StartQuickMatch();
         }
 

@@ -83,6 +83,23 @@ public class MechanicsTests : GameTest
 		Soldier(3).transform.position = Me.transform.position + Me.transform.forward * 1.3f;
 		Run("press Melee", "wait 1.2");
 		Assert.Equal(6, (int)Soldier(3).health);
+
+		// The soldier knocked down by the blast landed a few metres off, inside the map, and stood up there.
+		Assert.InRange(Vector3.Distance(Soldier(1).transform.position, new Vector3(blast.x + 1.5f, 0, blast.z)), 0.5f, 4);
+		Assert.InRange(Soldier(1).transform.position.y, -0.1f, 0.1f);
+
+		// The next grenade, from the pool, flies as aimed; the player beside it is thrown a few metres, gets
+		// up there, and shoots from the hand again.
+		Run("axis Vertical 0.3", "wait 0.2", "axis Vertical 0", "press Grenade", "wait 1.5");
+		Vector3 second = Active<GrenadeExplode>().transform.position;
+		Assert.InRange(second.z - Me.transform.position.z, 6, 10);
+		Assert.InRange(second.y, 0, 0.5f);
+		Me.health = 100; // so that the soldiers' shots meanwhile do not kill him
+		Me.transform.position = second + new Vector3(0, -second.y, -1.5f);
+		Run("wait 6");
+		Assert.InRange(Vector3.Distance(Me.transform.position, second), 2, 6);
+		Assert.False(Me.CannotMove);
+		Assert.InRange(Me.gunController.equippedGun.bulletSpawnPosition.position.y - Me.transform.position.y, 1, 2);
 	}
 
 	[Fact]

@@ -45,10 +45,10 @@ public class NameAndCustomizerTests : GameTest
 		Assert.Equal("Torso Tee", Slot(uma, 3));
 		Assert.Equal("MaleTshirt", Slot(uma, 9));
 		Assert.Equal("2040C0FF", Hex(uma, 9, "TshirtOverlay"));
-		Run("click Hats", "click No Hat");
-		Assert.Null(Slot(uma, 7));
-		Run("click Red Cap");
+		Run("click Hats", "click Red Cap");
 		Assert.Equal("HatRedBlack", Slot(uma, 7));
+		Run("click No Hat");
+		Assert.Null(Slot(uma, 7));
 		PickColour("Beanie", "#00FF00FF");
 		Assert.Equal("00FF00FF", Hex(uma, 7, "BeanieOverlay"));
 		PickColour("Shoe Colour", "#101010FF");
@@ -96,9 +96,11 @@ public class NameAndCustomizerTests : GameTest
 		PickColour("Jacket", "#AA0000FF");
 		Assert.Equal(new[] { "MaleJacket", null, null }, new[] { Slot(uma, 3), Slot(uma, 4), Slot(uma, 9) });
 		Assert.Equal("AA0000FF", Hex(uma, 3, "JacketOverlay"));
+		PickColour("Skin Tone", "#503020FF");
+		Assert.Equal("503020FF", Hex(uma, 2, "MaleHead02"));
 		Run("click Shirtless");
 		Assert.Equal(new[] { "MaleTorso", "MaleHands", null }, new[] { Slot(uma, 3), Slot(uma, 4), Slot(uma, 9) });
-		Assert.Equal("603020FF", Hex(uma, 3, "MaleBody01"));
-		Assert.Equal("603020FF", Hex(uma, 4, "MaleBody01"));
+		Assert.Equal("503020FF", Hex(uma, 3, "MaleBody01"));
+		Assert.Equal("503020FF", Hex(uma, 4, "MaleBody01"));
 	}
 }

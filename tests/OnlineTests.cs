@@ -115,5 +115,17 @@ public class OnlineTests : MatchTest
 		Assert.Contains("Best Player is Player", HudManager.Instance.commonHeaderText.text);
 		Run("wait 15.5");
 		Assert.Contains("Vote for a map", Screen);
+
+		// Leaving the round that followed leaves its room.
+		Run("wait 11", "click Pause", "click Leave Match", "click Yes");
+		Assert.Null(GooglePlayGames.PlayGamesPlatform.Instance.RealTime.GetSelf());
+		Assert.False(MatchManager.Instance.matchRunning);
+
+		// Exit during the next round's vote: no match loads afterwards.
+		StartOnlineMatch();
+		GooglePlayConnection.Instance.OnPeersDisconnected(new[] { other.ParticipantId });
+		Run("click OK", "wait 15.5", "click Exit", "wait 11");
+		Assert.False(MatchManager.Instance.matchRunning);
+		Assert.Contains("[Single Player]", Screen);
 	}
 }

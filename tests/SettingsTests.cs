@@ -30,6 +30,11 @@ public class SettingsTests : MatchTest
 		Assert.Equal(0.2f, AudioListener.volume);
 		Assert.Equal(0.7f, SettingsManager.MusicVolume);
 		Assert.Equal(0.2f, SettingsManager.SfxVolume);
+
+		// The menu's settings show what was set in the match, so setting them back takes effect.
+		Run("toggle ImpactParticles off", "click Leave Match", "click Yes", "wait 0.1", "click Settings", "slider MusicVolume 0.3", "toggle ImpactParticles on");
+		Assert.Equal(0.3f, Music);
+		Assert.True(SettingsManager.Instance.EnvironmentImpactParticles);
 	}
 
 	[Fact]

@@ -93,6 +93,10 @@ public class SinglePlayerTests : GameTest
 		Assert.All(AIController.aiPlayers.Values, ai => Assert.InRange(Vector3.Distance(ai.transform.position, ai.GetComponent<AI>().initialPosition), 0, 1));
 		Assert.Equal("XM1014", Me.gunController.equippedGun.displayName);
 		Assert.Equal((10, false), ((int)Me.health, Me.dead));
+		// The skeleton is back in its pose: shots leave from the hand and hit the soldier aimed at.
+		Assert.InRange(Me.gunController.equippedGun.bulletSpawnPosition.position.y, 1, 2);
+		ShootDead(Soldier(1), 4);
+		Assert.True(Soldier(1).dead);
 		Assert.DoesNotContain("KILLED", Screen);
 		Assert.True(MatchManager.Instance.matchRunning);
 

@@ -30,8 +30,9 @@ namespace UnityEngine
         public bool enabled
         {
             get => m_Enabled;
-            set { if (m_Enabled == value) return; m_Enabled = value; if (this is MonoBehaviour b) Runtime.RefreshOne(b); }
+            set { if (m_Enabled == value) return; m_Enabled = value; if (this is MonoBehaviour b) Runtime.RefreshOne(b); EnabledChanged(); }
         }
+        internal virtual void EnabledChanged() { }
         public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
     }
 

@@ -89,6 +89,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
+        const float Friction = 0.6f;
         public float mass = 1, drag, angularDrag = 0.05f;
         public bool useGravity = true, isKinematic, detectCollisions = true;
         public RigidbodyConstraints constraints;
@@ -96,10 +97,23 @@ namespace UnityEngine
         Vector3 m_Velocity, m_AngularVelocity;
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
+        internal void Stop() => m_Velocity = m_AngularVelocity = Vector3.zero;
 
         Vector3 Delta(Vector3 f, ForceMode mode) =>
-            mode == ForceMode.Force ? f / mass * Time.fixedDeltaTime :
-            mode == ForceMode.Impulse ? f / mass : f;
+            mode == ForceMode.Force ? f / JoinedMass * Time.fixedDeltaTime :
+            mode == ForceMode.Impulse ? f / JoinedMass : f;
+        // Joints here are stiff: a body joined to a moving one rides along with it through the hierarchy,
+        // and a push on a body moves the whole of what is joined to it.
+        internal bool Joined { get { var j = go.GetComponent<Joint>(); return j != null && j.connectedBody != null && !j.connectedBody.isKinematic; } }
+        float JoinedMass
+        {
+            get
+            {
+                float m = mass;
+                foreach (var b in GetComponentsInChildren<Rigidbody>()) if (b != this && !b.isKinematic && b.Joined) m += b.mass;
+                return m;
+            }
+        }
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) m_Velocity += Delta(force, mode); }
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) => AddForce(force, mode);
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) m_AngularVelocity += Delta(torque, mode); }
@@ -112,7 +126,7 @@ namespace UnityEngine
             if (explosionRadius > 0 && dist > explosionRadius) return;
             var d = p - (explosionPosition - Vector3.up * upwardsModifier);
             var dir = d.sqrMagnitude > 1e-12f ? d.normalized : Vector3.up;
-            m_Velocity += dir * (explosionForce * (explosionRadius > 0 ? 1 - dist / explosionRadius : 1) / mass);
+            m_Velocity += dir * (explosionForce * (explosionRadius > 0 ? 1 - dist / explosionRadius : 1) / JoinedMass);
         }
 
         internal void Integrate(float dt, List<Collider> statics)
@@ -135,6 +149,7 @@ namespace UnityEngine
             {
                 // push own solid colliders out of static geometry along the axis of least penetration
                 var own = new List<Collider>();
+                bool grounded = false;
                 foreach (var c in go.components) if (c is Collider col && col.Live && !col.isTrigger) own.Add(col);
                 for (int iter = 0; iter < 4 && own.Count > 0; iter++)
                 {
@@ -158,11 +173,15 @@ namespace UnityEngine
                             var n = best.normalized;
                             var into = Vector3.Dot(v, n);
                             if (into < 0) v -= n * into;
+                            grounded |= n.y > 0.5f;
                             moved = true;
                         }
                     }
                     if (!moved) break;
                 }
+                // resting on the ground: friction (Unity's default 0.6) slows the sliding
+                var slide = new Vector3(v.x, 0, v.z);
+                if (grounded && slide.magnitude > 0) v -= slide * (Math.Min(slide.magnitude, Friction * Physics.gravity.magnitude * dt) / slide.magnitude);
             }
             m_Velocity = v;
         }
@@ -298,7 +317,7 @@ namespace UnityEngine
             var statics = new List<Collider>();
             foreach (var c in live) if (!c.isTrigger && c.rb == null) { c.Box(out c.bmin, out c.bmax); statics.Add(c); }
             foreach (var b in Runtime.bodies.ToArray())
-                if (!b.destroyed && !b.isKinematic && b.go.activeInHierarchy) b.Integrate(dt, statics);
+                if (!b.destroyed && !b.isKinematic && b.go.activeInHierarchy && !b.Joined) b.Integrate(dt, statics);
 
             // pairs by sweeping along x
             foreach (var c in live) c.Box(out c.bmin, out c.bmax);

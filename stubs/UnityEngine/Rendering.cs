@@ -114,7 +114,16 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { }
         public void SetBool(string name, bool value) { }
         public void SetTrigger(string name) { }
-        public void Rebind() { }
+        // No clips play here, so an enabled Animator holds its skeleton in the pose it had when it was
+        // disabled (ragdoll physics moves the bones meanwhile); enabling it again or Rebind puts that pose back.
+        readonly Dictionary<Transform, (Vector3, Quaternion)> pose = new Dictionary<Transform, (Vector3, Quaternion)>();
+        public void Rebind() { foreach (var (t, p) in pose) if (!t.destroyed) { t.localPosition = p.Item1; t.localRotation = p.Item2; } }
+        internal override void EnabledChanged()
+        {
+            if (enabled) { Rebind(); return; }
+            pose.Clear();
+            foreach (var t in GetComponentsInChildren<Transform>(true)) if (t != transform) pose[t] = (t.localPosition, t.localRotation);
+        }
         // the first descendant (depth first, inactive ones too) named as the bone
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)
         {

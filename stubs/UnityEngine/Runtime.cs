@@ -92,6 +92,8 @@ namespace UnityEngine
             if (live && deferDepth > 0) { AddPending(go); return; }
             foreach (var c in go.components.ToArray())
             {
+                // As in Unity, a body leaves the simulation when its object goes inactive and comes back at rest.
+                if (!live && c is Rigidbody body) body.Stop();
                 if (!(c is MonoBehaviour b) || b.destroyed) continue;
                 if (live) { if (!go.activeInHierarchy) return; Activate(b); continue; }
                 if (b.enabledCalled) { b.enabledCalled = false; Call(b, Table(b).OnDisable); }
