@@ -70,8 +70,9 @@ public class AIController : MonoBehaviour {
 			break;
 
 		case GameManager.ConnectionModes.LAN:
-			// Coop matches keep the scene AIs as they are; other online modes remove every AI.
+			// Coop matches start the scene AIs as single player does; other online modes remove every AI.
 			if (GameManager.matchType == MatchManager.MatchType.COOP) {
+				goto case GameManager.ConnectionModes.SinglePlayer;
 			} else {
 				//for normal matches (somebody won't be in the game) , delete every AI
 				AIGOs = GameObject.FindGameObjectsWithTag (GameManager.TAG_AI);
@@ -83,6 +84,7 @@ public class AIController : MonoBehaviour {
 
 		case GameManager.ConnectionModes.GooglePlay:
 			if (GameManager.matchType == MatchManager.MatchType.COOP) {
+				goto case GameManager.ConnectionModes.SinglePlayer;
 			} else {
 				//for normal matches (somebody won't be in the game) , delete every AI
 				AIGOs = GameObject.FindGameObjectsWithTag (GameManager.TAG_AI);

@@ -39,9 +39,10 @@ public class Bullet : MonoBehaviour {
 				if (effect > 0) {
 					if (colliderTagName == GameManager.TAG_PLAYER) {
 						if (fromAI) {
-							if (GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
-								// Single player applies damage directly; online, the hit goes
-								// through MessageManager and only the visual is simulated here.
+							if (GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer || PlayersManager.GetPlayer (hit.collider.name).isLocal) {
+								// Single player, or online on the victim's own copy, applies damage
+								// directly; otherwise the hit goes to the victim's copy through
+								// MessageManager and only the visual is simulated here.
 								PlayersManager.GetPlayer (hit.collider.name).TakeBulletHit (MyPlayerGOName, Mathf.RoundToInt (damage * effect), hit.point);
 							} else {
 								MessageManager.Instance.SendAIBulletHitPlayer (hit.collider.name, MyPlayerGOName, Mathf.RoundToInt (damage * effect), hit.point);
@@ -61,7 +62,8 @@ public class Bullet : MonoBehaviour {
 							if (GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer)
 								PlayersManager.GetAIPlayer (hit.collider.name).SimulateBulletHit (hit.point);
 						} else {
-							if (GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
+							// The host resolves hits on AI (always so in single player); others send them to it.
+							if (PlayersManager.IAmHost ()) {
 								PlayersManager.GetPlayer (hit.collider.name).TakeBulletHit (MyPlayerGOName, Mathf.RoundToInt (damage * effect), hit.point);
 							} else {
 								MessageManager.Instance.SendBulletHitAI (hit.collider.name, Mathf.RoundToInt (damage * effect), hit.point);

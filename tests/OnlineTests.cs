@@ -82,6 +82,34 @@ public class OnlineTests : MatchTest
 	}
 
 	[Fact]
+	public void CoopSoldiersAreArmedFightBackAndDieToTheHostsShots()
+	{
+		PastFirstStart();
+		Run("click Medium");
+		StartOnlineMatch("Co-op");
+		Assert.Equal(3, AIController.aiPlayers.Count);
+		Assert.All(AIController.aiPlayers, ai => Assert.True(PlayersManager.players[ai.Key] == ai.Value && ai.Value.gunController.equippedGun != null));
+
+		// This room's only player is its host, which takes its own hits on a soldier; the soldiers' shots hurt it.
+		Player soldier = AIController.aiPlayers["Soldier1"], me = Player.LocalInstance;
+		WaitUntil(() =>
+		{
+			me.transform.position = soldier.transform.position + new Vector3(0, 0, -5);
+			Vector3 d = soldier.transform.position - me.gunController.equippedGun.bulletSpawnPosition.position;
+			d = new Vector3(d.x, 0, d.z).normalized;
+			UnityHost.SetAxis("Horizontal2", d.x);
+			UnityHost.SetAxis("Vertical2", d.z);
+			return soldier.dead;
+		}, 10);
+		UnityHost.SetAxis("Horizontal2", 0);
+		UnityHost.SetAxis("Vertical2", 0);
+		WaitUntil(() => me.health < 10, 30);
+		Assert.True(soldier.dead && me.health < 10, me.health + Screen);
+		Assert.Contains("Player  [Galil-AR]  Soldier1", Screen);
+		Assert.Equal(1, MatchManager.Instance.thisMatchScore.closeKills + MatchManager.Instance.thisMatchScore.normalKills);
+	}
+
+	[Fact]
 	public void InviteAndInboxNeedASignedInUserAndThenOpenTheMapVote()
 	{
 		PastFirstStart();
