@@ -10,29 +10,29 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityStandardAssets.Utility;
 
 public static class HostConsole
 {
 	public const float Step = 1f / 30f;
 
 	public const string Help = @"commands:
-  call <Component>.<Method> [args]   a button, slider or toggle wired to that method (or set a property)
   click <label>                      press the active button showing that label
-  type <text>                        type into the active input field
+  type <text>                        type into the active input field (the colour window's is the colour, RRGGBBAA)
   slider <name> <value> | toggle <name> on|off
-  open <name> | close <name>         show or hide a panel
   axis <name> <value>                hold a stick axis: Horizontal, Vertical, Horizontal2, Vertical2
   press <button> | key <KeyCode>     Melee, Grenade, Switch, PickUp, Flag, Submit | Escape
   drag <control> <dx> <dy>           drag a control on the controls layout screen
   wait <seconds>                     let the game run
-  show                               the screen: active texts, and every player in the world
+  show                               the screen: active texts, the camera, the music, and every player in the world
   quit";
 
 	/// <summary>Builds the scenes and prefabs and starts the game at the main menu.</summary>
-	public static void Boot(string prefsPath, string lanAddress = "127.0.0.1", int lanPort = 7777)
+	public static void Boot(string prefsPath, string cloudPath, string lanAddress = "127.0.0.1", int lanPort = 7777)
 	{
 		UnityHost.Reset();
 		UnityHost.PrefsPath = prefsPath;
+		GooglePlayGames.PlayGamesPlatform.CloudFile = cloudPath;
 		Scenes.LanAddress = lanAddress;
 		Scenes.LanPort = lanPort;
 		Prefabs.BuildAll();
@@ -59,13 +59,10 @@ public static class HostConsole
 		{
 			switch (words[0].ToLowerInvariant())
 			{
-				case "call": return AfterFrame(Call(words[1], words.Skip(2).ToArray()));
 				case "click": return AfterFrame(Click(rest));
 				case "type": Find<InputField>(f => true).text = line.TrimStart().Length > 5 ? line.TrimStart().Substring(5) : string.Empty; return string.Empty;
 				case "slider": Find<Slider>(s => s.name == words[1]).value = Number(words[2]); return string.Empty;
 				case "toggle": Find<Toggle>(t => t.name == words[1]).isOn = words[2] == "on"; return string.Empty;
-				case "open": Object(words[1], rest).SetActive(true); return string.Empty;
-				case "close": Object(words[1], rest).SetActive(false); return string.Empty;
 				case "axis": UnityHost.SetAxis(words[1], Number(words[2])); return string.Empty;
 				case "press": UnityHost.PressButton(words[1]); UnityHost.Frame(Step); return string.Empty;
 				case "key": UnityHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); UnityHost.Frame(Step); return string.Empty;
@@ -109,45 +106,6 @@ public static class HostConsole
 		return found;
 	}
 
-	static GameObject Object(string name, string fullName)
-	{
-		GameObject go = UnityHost.SceneRoots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject)
-			.FirstOrDefault(g => g.name == fullName || g.name == name);
-		if (go == null)
-			throw new InvalidOperationException("nothing named " + fullName);
-		return go;
-	}
-
-	static string Call(string target, string[] args)
-	{
-		string[] parts = target.Split('.');
-		Type type = typeof(GameManager).Assembly.GetType(parts[0]) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(t => t.Name == parts[0]);
-		Component c = type == null ? null : All(type).FirstOrDefault();
-		if (c == null)
-			return "no " + parts[0] + " in the scene";
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-			.FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
-		if (method != null)
-		{
-			object result = method.Invoke(method.IsStatic ? null : c, method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray());
-			return result == null || method.ReturnType == typeof(void) ? string.Empty : "-> " + result;
-		}
-		PropertyInfo property = type.GetProperty(parts[1]);
-		if (property == null || args.Length != 1)
-			return "no " + target + " taking " + args.Length + " argument(s)";
-		property.SetValue(property.GetSetMethod().IsStatic ? null : c, Convert(args[0], property.PropertyType));
-		return string.Empty;
-	}
-
-	static object Convert(string s, Type t)
-	{
-		if (t == typeof(string)) return s.Replace('_', ' ');
-		if (t == typeof(bool)) return s == "true" || s == "on" || s == "1";
-		if (t.IsEnum) return Enum.Parse(t, s, true);
-		if (t == typeof(Color)) return ElvaroUtils.HexToColor(s.TrimStart('#'));
-		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
-	}
-
 	static string Click(string label)
 	{
 		Button b = Find<Button>(x => x.interactable && x.GetComponentsInChildren<Text>().Any(t => string.Equals(t.text, label, StringComparison.OrdinalIgnoreCase)));
@@ -165,7 +123,7 @@ public static class HostConsole
 		return string.Empty;
 	}
 
-	/// <summary>What the phone shows: the texts of the active UI elements, then each player.</summary>
+	/// <summary>What the phone shows: the texts of the active UI elements, the camera, the music playing, then each player.</summary>
 	public static string Screen()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -176,6 +134,12 @@ public static class HostConsole
 				: (panel: g.Key.transform.parent, text: ((Text)g.Key).text.Replace("\n", " | ")))
 			.GroupBy(x => x.panel))
 			sb.AppendLine("  " + panel.Key.name + ": " + string.Join("  ", panel.Select(x => x.text)));
+		SmoothFollow follow = Camera.main != null ? Camera.main.GetComponent<SmoothFollow>() : null;
+		if (follow != null)
+			sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "  camera height {0:0.#} distance {1:0.#}", follow.height, follow.distance));
+		AudioSource music = AudioManager.Instance.GetComponent<AudioSource>();
+		if (music.isPlaying)
+			sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "  music {0} volume {1:0.##}", music.clip.name, music.volume));
 		foreach (Player p in All(typeof(Player)).Cast<Player>().Where(p => p.gameObject.activeInHierarchy))
 		{
 			Vector3 pos = p.transform.position;

@@ -1,6 +1,6 @@
 // The start: the "Unity player" of this game over the stand-ins. It loads MainMenu, runs frames and
 // reads typed commands (see HostConsole.Help) from standard input.
-//   dotnet run --project host -- [--prefs FILE] [--lan ADDRESS[:PORT]] [--realtime]
+//   dotnet run --project host -- [--prefs FILE] [--cloud FILE] [--lan ADDRESS[:PORT]] [--realtime]
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -11,12 +11,13 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		string prefs = "playerprefs.txt", address = "127.0.0.1";
+		string prefs = "playerprefs.txt", cloud = "cloud.txt", address = "127.0.0.1";
 		int port = 7777;
 		bool realtime = false;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--prefs") prefs = args[++i];
+			else if (args[i] == "--cloud") cloud = args[++i];
 			else if (args[i] == "--realtime") realtime = true;
 			else if (args[i] == "--lan")
 			{
@@ -26,12 +27,12 @@ public static class Program
 			}
 			else
 			{
-				Console.Error.WriteLine("usage: Host [--prefs FILE] [--lan ADDRESS[:PORT]] [--realtime]");
+				Console.Error.WriteLine("usage: Host [--prefs FILE] [--cloud FILE] [--lan ADDRESS[:PORT]] [--realtime]");
 				return 2;
 			}
 		}
 
-		HostConsole.Boot(prefs, address, port);
+		HostConsole.Boot(prefs, cloud, address, port);
 		Console.WriteLine("> ready (type help)");
 		if (realtime)
 			RunInRealTime();

@@ -135,6 +135,11 @@ public static class Scenes
 		w.ColorSelectWindow = Ui("ColorSelectWindow", go.transform, false);
 		Label(w.ColorSelectWindow.transform, "Title", "Pick a colour");
 		w.colorPicker = Ui("ColorPicker", w.ColorSelectWindow.transform).AddComponent<ColorPicker>();
+		// The picker's hex field: shows the colour on opening; a colour typed there (RRGGBBAA) is picked.
+		InputField hex = Ui("ColorHex", w.ColorSelectWindow.transform).AddComponent<InputField>();
+		hex.onValueChanged.AddListener(text => { if (text != ElvaroUtils.ColorToHex(w.colorPicker.CurrentColor)) w.colorPicker.CurrentColor = ElvaroUtils.HexToColor(text.TrimStart('#')); });
+		w.OnWindowShow = new UnityEvent();
+		w.OnWindowShow.AddListener(() => hex.text = ElvaroUtils.ColorToHex(w.colorPicker.CurrentColor));
 		Button(w.ColorSelectWindow.transform, "Select", w.OnClickSelectColorButton);
 		return w;
 	}

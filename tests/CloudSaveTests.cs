@@ -34,6 +34,29 @@ public class CloudSaveTests : GameTest
 	}
 
 	[Fact]
+	public void TheCloudOutlivesThePhoneAndAnotherPhoneAdoptsItOnUpgradeOrLoadsIt()
+	{
+		PastFirstStart();
+		Progress(900, 50);
+		Run("click Sign In", "click Cloud Save", "click Save To Cloud");
+
+		Phone = "second";
+		Boot();
+		Assert.Contains("You have 0 xp on this phone.", Screen);
+		Run("click Sign In And Convert");
+		Assert.Equal(900, SettingsManager.XP);
+		Assert.Equal(50, SettingsManager.BGOLD);
+
+		Phone = "third";
+		Boot();
+		PastFirstStart();
+		Run("click Sign In", "click Cloud Save", "click Load From Cloud");
+		Assert.Contains("Successfully loaded", Status);
+		Assert.Equal(900, SettingsManager.XP);
+		Assert.Equal(50, SettingsManager.BGOLD);
+	}
+
+	[Fact]
 	public void LoadingLessXpOrBlackGoldThanThePhoneHasAsksFirst()
 	{
 		PastFirstStart();

@@ -1,5 +1,6 @@
-// Test helper: boots the host's scenes on a fresh phone (a new PlayerPrefs file) with every static
-// the game and the Google Play stand-in keep put back as it was before any game ran.
+// Test helper: boots the host's scenes on a fresh phone (a new PlayerPrefs file) of an account with an
+// empty cloud (a new saved-games file), with every static the game and the Google Play stand-in keep put
+// back as it was before any game ran.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +15,9 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	static readonly List<(FieldInfo field, object value)> initial = Snapshot();
-	protected readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+	readonly string folder = Directory.CreateTempSubdirectory("game-").FullName;
+	/// <summary>Names the phone's PlayerPrefs file: a new name makes the next Boot a second phone of the same account.</summary>
+	protected string Phone = "phone";
 
 	protected GameTest()
 	{
@@ -33,7 +36,7 @@ public abstract class GameTest : IDisposable
 			else if (!field.IsInitOnly) field.SetValue(null, value);
 		}
 		typeof(GooglePlayGames.PlayGamesPlatform).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		HostConsole.Boot(PrefsFile);
+		HostConsole.Boot(Path.Combine(folder, Phone + ".txt"), Path.Combine(folder, "cloud.txt"));
 		UnityEngine.Random.InitState(7);
 	}
 
@@ -73,6 +76,6 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		UnityHost.Reset();
-		File.Delete(PrefsFile);
+		Directory.Delete(folder, true);
 	}
 }

@@ -12,7 +12,7 @@ public class NameAndCustomizerTests : GameTest
 
 	void PickColour(string button, string hex)
 	{
-		Run("click " + button, "call ColorPicker.CurrentColor " + hex, "click Select", "wait 0.1");
+		Run("click " + button, "type " + hex, "click Select", "wait 0.1");
 	}
 
 	[Fact]

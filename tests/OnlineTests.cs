@@ -82,7 +82,7 @@ public class OnlineTests : MatchTest
 	}
 
 	[Fact]
-	public void InviteAndInboxNeedASignedInUserAndThenOpenTheMapVote()
+	public void InviteNeedsASignedInUserAndThenOpensTheMapVoteAndTheInboxHasNoInvitation()
 	{
 		PastFirstStart();
 		Run("click Invite");
@@ -92,9 +92,11 @@ public class OnlineTests : MatchTest
 		Run("click OK", "click Sign In", "click Invite");
 		Assert.Contains("Vote for a map", Screen);
 
-		// A sign-in is kept: the game signs in again when it starts.
+		// A sign-in is kept: the game signs in again when it starts. No invitation comes without a server.
 		Boot();
 		Run("click Inbox");
+		Assert.Contains("Could not connect to a Google Play room.", Screen);
+		Run("click OK", "click Invite");
 		Assert.Contains("Vote for a map", Screen);
 	}
 

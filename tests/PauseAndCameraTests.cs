@@ -1,6 +1,5 @@
 // Pause and resume, leaving a match, exiting the game, the Escape key, and the camera's zoom levels.
 using UnityEngine;
-using UnityStandardAssets.Utility;
 using Xunit;
 
 public class PauseAndCameraTests : MatchTest
@@ -54,16 +53,14 @@ public class PauseAndCameraTests : MatchTest
 	}
 
 	[Fact]
-	public void ZoomCyclesThroughTheLevelsAndWraps()
+	public void ZoomCyclesThroughTheLevelsAndWrapsAndShowsThem()
 	{
 		PastFirstStart();
 		StartOnlineMatch();
-		SmoothFollow camera = Camera.main.GetComponent<SmoothFollow>();
 		HudManager hud = HudManager.Instance;
 		foreach (int level in new[] { 0, 1, 2, 0 })
 		{
-			Assert.Equal(hud.heights[level], camera.height);
-			Assert.Equal(hud.distances[level], camera.distance);
+			Assert.Contains("camera height " + hud.heights[level] + " distance " + hud.distances[level], Screen);
 			Run("click Zoom");
 		}
 	}

@@ -16,6 +16,7 @@ public class SettingsTests : MatchTest
 		PastFirstStart();
 		Run("click Settings", "slider MusicVolume 0.3", "slider SfxVolume 0.4");
 		Assert.Equal(0.3f, Music);
+		Assert.Contains("music menu0 volume 0.3", Screen);
 		Assert.Equal(0.4f, AudioListener.volume);
 
 		Boot();
@@ -27,6 +28,7 @@ public class SettingsTests : MatchTest
 		Assert.Equal(0.4f, HudManager.Instance.sfxVolumeSliderHud.value);
 		Run("slider MusicVolume 0.7", "slider SfxVolume 0.2");
 		Assert.Equal(0.7f, Music);
+		Assert.Contains("music " + MapManager.Instance.name + "Music0 volume 0.7", Screen);
 		Assert.Equal(0.2f, AudioListener.volume);
 		Assert.Equal(0.7f, SettingsManager.MusicVolume);
 		Assert.Equal(0.2f, SettingsManager.SfxVolume);

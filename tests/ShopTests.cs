@@ -90,6 +90,7 @@ public class ShopTests : GameTest
 		Assert.Equal(5, log.ToString().Split('\n').Count(l => l.StartsWith("Purchasing product")));
 		Assert.Contains("OnPurchaseFailed: FAIL. Product: 'bgold20000', PurchaseFailureReason: PaymentDeclined", log.ToString());
 		Assert.Equal(0, SettingsManager.BGOLD);
+		Assert.StartsWith("unknown command", HostConsole.Execute("call SettingsManager.AddBlackGold 20000"));
 
 		IAPManager.Instance.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition("bgold3600", ProductType.Consumable))));
 		IAPManager.Instance.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition("bgold99", ProductType.Consumable))));

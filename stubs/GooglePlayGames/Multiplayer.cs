@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plugin's real-time multiplayer API. There is no room server: every room
-// holds only the local user, and messages sent to all reach nobody.
+// holds only the local user, no invitation ever arrives, and messages sent to all reach nobody.
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
@@ -65,7 +65,8 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
         public void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener listener) { Join(listener); }
         public void CreateWithInvitationScreen(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener listener) { Join(listener); }
-        public void AcceptFromInbox(RealTimeMultiplayerListener listener) { Join(listener); }
+        // No invitation ever arrives, so the player can only close the inbox, which the plugin reports as no room.
+        public void AcceptFromInbox(RealTimeMultiplayerListener listener) { listener.OnRoomConnected(false); }
 
         void Join(RealTimeMultiplayerListener listener)
         {

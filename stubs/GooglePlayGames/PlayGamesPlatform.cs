@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games plugin's PlayGamesPlatform (sign-in, leaderboards, the room and saved-game
-// clients). No Google service here: one local user signs in, and everything lives in memory for the process.
+// clients). No Google service here: one local user signs in; the saved games live in the cloud file the host
+// names, everything else in memory for the process.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,8 +12,10 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform : ISocialPlatform
     {
-        // Created on first use; nulling it (a fresh "device") rebuilds user, rooms, files and boards.
+        // Created on first use; nulling it (a fresh "device") rebuilds user, rooms and boards.
         static PlayGamesPlatform instance;
+        // The host's side: the file holding the account's saved games (its cloud), named on the host's command line.
+        public static string CloudFile;
         public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
 
         public static PlayGamesPlatform Activate()

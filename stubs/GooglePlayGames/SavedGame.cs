@@ -1,8 +1,11 @@
-// Stand-in for the Google Play Games plugin's saved-games API: files kept in memory by name for the life of
-// the process (one device), open to the signed-in user only.
+// Stand-in for the Google Play Games plugin's saved-games API: files kept by name in the account's cloud, the
+// file PlayGamesPlatform.CloudFile names (JSON, the data in base64), which outlives the game and can be shared
+// by several phones; open to the signed-in user only.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
@@ -60,23 +63,30 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     class SavedGameClient : ISavedGameClient
     {
+        static readonly JsonSerializerOptions opts = new JsonSerializerOptions { IncludeFields = true };
         readonly ILocalUser user;
-        readonly Dictionary<string, SavedFile> files = new Dictionary<string, SavedFile>();
 
         public SavedGameClient(ILocalUser user) { this.user = user; }
+
+        // Read afresh on each call: another phone of the account may have written since.
+        static Dictionary<string, SavedFile> Files()
+        {
+            string path = PlayGamesPlatform.CloudFile;
+            return File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, SavedFile>>(File.ReadAllText(path), opts) : new Dictionary<string, SavedFile>();
+        }
 
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy,
             Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
             SavedFile file;
             if (!user.authenticated) callback(SavedGameRequestStatus.AuthenticationError, null);
-            else callback(SavedGameRequestStatus.Success, files.TryGetValue(filename, out file) ? file : new SavedFile { Filename = filename, Description = string.Empty });
+            else callback(SavedGameRequestStatus.Success, Files().TryGetValue(filename, out file) ? file : new SavedFile { Filename = filename, Description = string.Empty });
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
         {
             SavedFile file;
-            if (files.TryGetValue(metadata.Filename, out file)) completedCallback(SavedGameRequestStatus.Success, (byte[])file.Data.Clone());
+            if (Files().TryGetValue(metadata.Filename, out file)) completedCallback(SavedGameRequestStatus.Success, file.Data);
             else completedCallback(SavedGameRequestStatus.InternalError, null);
         }
 
@@ -84,8 +94,10 @@ namespace GooglePlayGames.BasicApi.SavedGame
             Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
             SavedFile file = new SavedFile { Filename = metadata.Filename, Description = updateForMetadata.UpdatedDescription ?? metadata.Description,
-                Data = (byte[])updatedBinaryData.Clone() };
+                Data = updatedBinaryData };
+            Dictionary<string, SavedFile> files = Files();
             files[file.Filename] = file;
+            File.WriteAllText(PlayGamesPlatform.CloudFile, JsonSerializer.Serialize(files, opts));
             callback(SavedGameRequestStatus.Success, file);
         }
 
@@ -93,8 +105,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
             Action<SelectUIStatus, ISavedGameMetadata> callback)
         {
             if (!user.authenticated) callback(SelectUIStatus.AuthenticationError, null);
-            else if (files.Count == 0) callback(SelectUIStatus.UserClosedUI, null);
-            else callback(SelectUIStatus.SavedGameSelected, files.Values.First());
+            else if (Files().Count == 0) callback(SelectUIStatus.UserClosedUI, null);
+            else callback(SelectUIStatus.SavedGameSelected, Files().Values.First());
         }
     }
 }
