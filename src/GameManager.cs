@@ -304,6 +304,9 @@ public class GameManager : MonoBehaviour {
 
     public void GoBackToMainMenu()
     {
+        // A match still being set up (votes, loading) goes no further, and its wait window goes.
+        StopAllCoroutines();
+        UIManager.Instance.WindowManager.HideWaitWindow();
         MatchManager.Instance.MatchExited();
         SceneManager.LoadScene("MainMenu");
         AudioManager.Instance.PlayMainMenuBGM();

@@ -157,5 +157,6 @@ public class OnlineTests : MatchTest
 		Run("click OK", "wait 15.5", "click Exit", "wait 11");
 		Assert.False(MatchManager.Instance.matchRunning);
 		Assert.Contains("[Single Player]", Screen);
+		Assert.DoesNotContain("Connecting", Screen);
 	}
 }
