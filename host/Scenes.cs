@@ -386,10 +386,12 @@ public static class Scenes
 		s.blackGoldAmountText = Label(s.wholeBlackGoldScreen.transform, "Amount");
 		Button(s.wholeBlackGoldScreen.transform, "Collect", () => s.wholeBlackGoldScreen.SetActive(false));
 		// The menu's settings panel carries a SettingsManager of its own, so each time it opens its OnEnable
-		// puts the current values on the controls; the one above, always active, stays Instance.
+		// puts the current values on the controls; the one above, always active, stays Instance. Its Start's
+		// first-run checks find the same windows, but the upgrade text it would prefix again is its own, unseen.
 		SettingsManager shown = panel.AddComponent<SettingsManager>();
 		foreach (FieldInfo f in typeof(SettingsManager).GetFields(BindingFlags.Public | BindingFlags.Instance))
 			f.SetValue(shown, f.GetValue(s));
+		shown.upgradeBoxMatter = Label(Ui("UpgradeBoxMatter", panel.transform, false).transform, "Matter");
 	}
 
 	static HudManager Hud(Transform canvas)
