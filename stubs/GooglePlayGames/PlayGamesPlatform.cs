@@ -48,6 +48,7 @@ namespace GooglePlayGames
         public void ShowLeaderboardUI(string board)
         {
             long score;
+            if (!user.authenticated) { Debug.Log("Leaderboards need a signed-in user."); return; }
             Debug.Log("Leaderboard " + board + ": " + (best.TryGetValue(board, out score) ? "best " + score : "no scores yet"));
         }
     }

@@ -43,7 +43,6 @@ namespace UnityEngine
             if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
             else go.keepOnLoad = true;
         }
-
     }
 
     public class ScriptableObject : Object
