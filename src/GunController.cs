@@ -1,9 +1,10 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// One player's gun: equips it from GunDatabase, fires it and keeps its rounds, bulletsPerMag in
-/// the magazine and magAmmo spare.
+/// the magazine and magAmmo spare. A gun switched away keeps its rounds until the next spawn.
 /// </summary>
 public class GunController : MonoBehaviour {
 	public Gun equippedGun;
@@ -19,17 +20,27 @@ public class GunController : MonoBehaviour {
 	int spareRounds;
 	bool reloading;
 	float nextShotTime;
+	// Magazine and spare rounds of each gun switched away, by gun name.
+	Dictionary<string, int[]> carriedRounds = new Dictionary<string, int[]> ();
 
 	public void MyStart(Player player, string gunPrefabName)
 	{
 		this.player = player;
 		startGunName = gunPrefabName;
 		Equip (gunPrefabName);
+		carriedRounds.Clear ();
 	}
 
 	public void EquipGun(string gunName, bool received)
 	{
 		Equip (gunName);
+
+		int[] rounds;
+		if (carriedRounds.TryGetValue (gunName, out rounds)) {
+			roundsInMag = rounds [0];
+			spareRounds = rounds [1];
+			ShowAmmo ();
+		}
 
 		if (!received && GameManager.connectionMode != GameManager.ConnectionModes.SinglePlayer) {
 			MessageManager.Instance.SendEquipGunMessage (player.gameObject.name, gunName);
@@ -63,6 +74,7 @@ public class GunController : MonoBehaviour {
 		HudManager.Instance.StopReloadingIndicator (player);
 
 		if (equippedGun != null) {
+			carriedRounds [currentGunName] = new int[] { roundsInMag, spareRounds };
 			Destroy (equippedGun.gameObject);
 		}
 

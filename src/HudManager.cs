@@ -1324,6 +1324,7 @@ public class HudManager : MonoBehaviour
 
     public void UpdateZoom(int zoomLevel)
     {
+        currentZoom = zoomLevel;
         ClearSight.Instance.SetCameraZoom(heights[zoomLevel], distances[zoomLevel]);
 
         // The last level shows the zoom-in icon because the next press returns to level 0.

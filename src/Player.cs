@@ -562,8 +562,7 @@ public class Player : MonoBehaviour {
 		transform.position = position;
 
 		DoPlayerRespawnProcess (false);
-		gunController.lazerAllowed = false;
-		gunController.MyStart (this, gunPrefabName);
+		InitializeAIInstance (gunPrefabName, GameManager.selectedDifficulty);
 	}
 
 	public void DoPlayerRespawnProcess(bool shotgunAdvantage)

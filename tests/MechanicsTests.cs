@@ -100,6 +100,15 @@ public class MechanicsTests : GameTest
 		Assert.InRange(Vector3.Distance(Me.transform.position, second), 2, 6);
 		Assert.False(Me.CannotMove);
 		Assert.InRange(Me.gunController.equippedGun.bulletSpawnPosition.position.y - Me.transform.position.y, 1, 2);
+
+		// Each gun keeps its rounds when switched away and back.
+		Me.transform.position = new Vector3(15, 0, 15);
+		Run("click Switch");
+		Fire();
+		(string, string, string) shot = Gun;
+		Run("click Switch", "click Switch");
+		Assert.Equal(shot, Gun);
+		Assert.Equal(("P250", "11", "48"), shot);
 	}
 
 	[Fact]

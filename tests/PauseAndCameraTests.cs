@@ -63,5 +63,10 @@ public class PauseAndCameraTests : MatchTest
 			Assert.Contains("camera height " + hud.heights[level] + " distance " + hud.distances[level], Screen);
 			Run("click Zoom");
 		}
+		// Left at level 1; the next match starts at level 0 and its first press goes to level 1.
+		Run("key Escape", "click Yes", "wait 0.1", "click Carnage", "click Single Player", "wait 2");
+		Assert.Contains("camera height " + hud.heights[0] + " distance " + hud.distances[0], Screen);
+		Run("click Zoom");
+		Assert.Contains("camera height " + hud.heights[1] + " distance " + hud.distances[1], Screen);
 	}
 }

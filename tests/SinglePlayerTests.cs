@@ -78,7 +78,7 @@ public class SinglePlayerTests : GameTest
 	[Fact]
 	public void LossOffersAShotgunRetryAndPlayAgainResetsTheEnemies()
 	{
-		StartMatch("Medium");
+		StartMatch("Realistic");
 		Soldier(1).TakeBulletHit(Me.name, 100, Soldier(1).transform.position);
 		Me.TakeBulletHit("Soldier2", 100, Me.transform.position);
 		Run("wait 5");
@@ -89,7 +89,7 @@ public class SinglePlayerTests : GameTest
 		Assert.Equal((200, 200), (SettingsManager.XP, SettingsManager.BGOLD));
 
 		Run("click Play With Shotgun", "wait 0.2");
-		AssertFreshEnemies(10);
+		AssertFreshEnemies(15);
 		Assert.All(AIController.aiPlayers.Values, ai => Assert.InRange(Vector3.Distance(ai.transform.position, ai.GetComponent<AI>().initialPosition), 0, 1));
 		Assert.Equal("XM1014", Me.gunController.equippedGun.displayName);
 		Assert.Equal((10, false), ((int)Me.health, Me.dead));
@@ -103,7 +103,7 @@ public class SinglePlayerTests : GameTest
 		Soldier(3).TakeBulletHit(Me.name, 100, Soldier(3).transform.position);
 		Me.TakeBulletHit("Soldier2", 100, Me.transform.position);
 		Run("wait 5", "click Play Again", "wait 0.2");
-		AssertFreshEnemies(10);
+		AssertFreshEnemies(15);
 		Assert.Equal("AK-47", Me.gunController.equippedGun.displayName);
 	}
 
