@@ -565,7 +565,8 @@ public static class Scenes
 			flag.flagNone = Obj("FlagNone", f.transform);
 		}
 
-		Vector3[] soldiers = { new Vector3(-10, 0, 12), new Vector3(10, 0, 12), new Vector3(14, 0, -6) };
+		// The single-player spawn is out of every soldier's sight while they patrol.
+		Vector3[] soldiers = { new Vector3(-10, 0, 12), new Vector3(10, 0, 12), new Vector3(0, 0, 17) };
 		for (int i = 0; i < soldiers.Length; i++)
 		{
 			GameObject soldier = UnityEngine.Object.Instantiate(Prefabs.AISoldier, level.transform);

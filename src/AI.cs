@@ -118,6 +118,7 @@ public class AI : MonoBehaviour {
 
 
     bool heardOnce; // the first time ai hears a sound it looks for player, the second time it runs right away
+    IEnumerator chasePlayerRoutine; // the running chase, so that it can be stopped
 
     // --------------------------------------
 
@@ -134,17 +135,17 @@ public class AI : MonoBehaviour {
     public void StartCoroutineRefreshingPath() {
         StopCoroutineRefreshingPath();
         pathfinder.updateRotation = true;
-        StartCoroutine(RefreshPath());
+        StartCoroutine("RefreshPath");
     }
 
     public void StopCoroutineRefreshingPath() {
-        StopCoroutine(RefreshPath());
+        StopCoroutine("RefreshPath");
     }
 
     public void StartCoroutineIfEnterSight(EnemyStates ifFoundPlayer, string startedBy=" auto ") {
         StopCoroutineSightChecking();
         print("SightChecking started by " + startedBy);
-        StartCoroutine(RefreshSight(ifFoundPlayer));
+        StartCoroutine("RefreshSight", ifFoundPlayer);
     }
 
     public void StopCoroutineSightChecking() {
@@ -154,21 +155,23 @@ public class AI : MonoBehaviour {
 
     public void StartCoroutineIfLeaveCombatRange(EnemyStates ifPlayerLeftCombatRange) {
         StopCoroutineIfLeaveCombatRange();
-        StartCoroutine(IfLeaveCombatRangeCoroutine(ifPlayerLeftCombatRange));
+        StartCoroutine("IfLeaveCombatRangeCoroutine", ifPlayerLeftCombatRange);
     }
 
     public void StopCoroutineIfLeaveCombatRange() {
-        StopCoroutine("RefreshCombatRange");
+        StopCoroutine("IfLeaveCombatRangeCoroutine");
     }
 
     public void StartCoroutineChasePlayer(EnemyStates ifPlayerEscaped, EnemyStates ifPlayerCought) {
         StopCoroutineChasePlayer();
         print("Starting coroutine CHASEPLAYER2");
-        StartCoroutine(ChasePlayerCoroutine(ifPlayerEscaped, ifPlayerCought));
+        StartCoroutine(chasePlayerRoutine = ChasePlayerCoroutine(ifPlayerEscaped, ifPlayerCought));
     }
 
     public void StopCoroutineChasePlayer() {
-        StopCoroutine("ChasePlayer");
+        if (chasePlayerRoutine != null) {
+            StopCoroutine(chasePlayerRoutine);
+        }
     }
 
     public void StopAllCorouts() {
@@ -388,7 +391,8 @@ public class AI : MonoBehaviour {
                     }
                     // randomInt is 0..9, so the remainder 0 comes from 0 and 6, 1 from 1 and 7, 2
                     // from 2 and 8, and 3 from 3 and 9. Cases 0 to 3 are therefore twice as likely
-                    // as cases 4 and 5. This runs every frame until the next draw.
+                    // as cases 4 and 5. This runs every frame until the next draw; cases 4 and 5
+                    // pick a cover once a draw.
                     switch(randomInt % 6) {
                         case 0: {
                                 pathfinder.speed = walkSpeed;
@@ -417,14 +421,19 @@ public class AI : MonoBehaviour {
                                 break;
                             }
                         case 4: {
-                                SetNavmeshTarget(AIController.Instance.RandomCoverPoint(this).position, runSpeed);
+                                if (randomIsNew) {
+                                    SetNavmeshTarget(AIController.Instance.RandomCoverPoint(this).position, runSpeed);
+                                }
                                 break;
                             }
                         case 5: {
-                                SetNavmeshTarget(AIController.Instance.RandomCoverPoint(this).position, runSpeed);
+                                if (randomIsNew) {
+                                    SetNavmeshTarget(AIController.Instance.RandomCoverPoint(this).position, runSpeed);
+                                }
                                 break;
                             }
                     }
+                    randomIsNew = false;
                     break;
                 }
 
@@ -457,6 +466,10 @@ public class AI : MonoBehaviour {
         // waitsOnHearingSound.
         heardOnce = false;
 
+        // Assigned before the switch: a coroutine started there can change the state again in its
+        // first step (the player already in sight), and that newer state must stand.
+        currentState = newState;
+
         switch(newState) {
             case EnemyStates.IDLE: {
                     // Calm states use the narrow view angle, while every alert state widens it to
@@ -464,6 +477,7 @@ public class AI : MonoBehaviour {
                     fieldOfViewAngle = minFieldOfViewAngle;
                     if (isPatroling) {
                         // Returning to IDLE always heads for the first waypoint.
+                        currentPatrolPoint = 0;
                         SetNavmeshTarget(patrolWaypoints[0].position, patrolSpeed);
                     }
                     // Clears the previous state's coroutines before starting this state's own. The
@@ -563,10 +577,6 @@ public class AI : MonoBehaviour {
         if (this.gameObject.name == "Enemy") {
             Debug.LogWarning(this.gameObject.name + "State changed to " + newState + fromCoroutine);
         }
-        // Assigned after the switch. Code that runs synchronously inside it, including the first
-        // step of each coroutine started there, still sees the previous state. A dead enemy
-        // returns early and keeps its old state.
-        currentState = newState;
     }
 
     public void playerRunningAway() {
@@ -651,6 +661,7 @@ public class AI : MonoBehaviour {
     // The value is then used to randomly vary bahviours from melee to normal gunplay to evading.
     void setRandomFactor() {
         randomInt = UnityEngine.Random.Range(0, 10);
+        randomIsNew = true;
     }
 
     public void HearGrenade() {
@@ -676,7 +687,7 @@ public class AI : MonoBehaviour {
         heardOnce = true;
         if (currentState == EnemyStates.IDLE) {
             print("Heard Player");
-            StartCoroutine(HeardSoundCoroutine(atPosition));
+            StartCoroutine("HeardSoundCoroutine", atPosition);
         }
         if (currentState == EnemyStates.LOOKFORPLAYER) {
             if(!IsPlayerInSight()) {
@@ -864,6 +875,8 @@ public class AI : MonoBehaviour {
             print(this.gameObject.name + " found cover point " + appropriateCoverPoint + " and moving to it");
             pathfinder.SetDestination(appropriateCoverPoint);
             pathfinder.updateRotation = updateRotation;
+            // From a standstill the velocity is still zero until the agent has moved a frame.
+            yield return null;
             while (pathfinder.velocity.magnitude > 0) {
                 if(!updateRotation) {
                     this.transform.LookAt(activePlayerTransform);

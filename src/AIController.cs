@@ -170,7 +170,7 @@ public class AIController : MonoBehaviour {
 
 	/// <summary>
 	/// Order of preference: a hidden free cover in range, then any free cover in range, then a
-	/// random free cover from all points.
+	/// random free cover from all points, or any one when every cover is in use.
 	/// </summary>
 	public Transform FindMostAppropriateCover (AI ai, Vector3 activePlayerPosition) {
 		//get all the covers in range
@@ -196,7 +196,7 @@ public class AIController : MonoBehaviour {
 
 		//WE DIDNT FIND EMPTY COVER POINT. SELECT A RANDOM ONE
 		Transform randomCover = CoverPoints [Random.Range (0, CoverPoints.Count)].transform;
-		while(!IsCoverPointUnused (randomCover)) {
+		while(!IsCoverPointUnused (randomCover) && CoverPoints.Exists (IsCoverPointUnused)) {
 			randomCover = CoverPoints [Random.Range (0, CoverPoints.Count)].transform;
 		}
 		UsingACoverPoint (ai, randomCover);
@@ -232,6 +232,7 @@ public class AIController : MonoBehaviour {
 	public void NotUsingCover (AI ai) {
 		if (AIUsingCover [ai] != null) {
 			NotUsingCoverPoint (AIUsingCover [ai]);
+			AIUsingCover [ai] = null;
 		}
 	}
 }

@@ -106,8 +106,9 @@ public class AIVoice : MonoBehaviour {
 		if (audioSource.isPlaying || (Time.time < lastAudioTime + Random.Range (minAudioGap, maxAudioGap)))
 			return false;
 		print ("Playing Sound: " + dialogueType.ToString ());
-		// This is stamped before the per-type checks, so a call the EngageEnemy or Curses gap
-		// rejects still restarts the shared gap.
+		// This is stamped before the per-type checks and put back when no clip was started, so a
+		// call the EngageEnemy or Curses gap rejects does not restart the shared gap.
+		float previousAudioTime = lastAudioTime;
 		lastAudioTime = Time.time;
 
 		switch (dialogueType) {
@@ -162,6 +163,7 @@ public class AIVoice : MonoBehaviour {
 		}
 
 		// Returns true only when a clip was started.
+		lastAudioTime = previousAudioTime;
 		return false;
 	}
 

@@ -76,7 +76,7 @@ public class MechanicsTests : GameTest
 		Assert.Null(Active<GrenadeExplode>());
 		Assert.InRange((int)Soldier(1).health, 1, 9);
 		Assert.Equal(10, (int)Soldier(2).health);
-		Run("wait 2");
+		Run("wait 5"); // the first sighting's alert slows the game meanwhile
 		Assert.Equal(AI.EnemyStates.HEARDPLAYER, Soldier(2).GetComponent<AI>().currentState);
 
 		// One swing hits a soldier in front of the player once.

@@ -108,13 +108,24 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
+	public void ASoldierRestartedWithThePlayerInSightGoesIntoCombat()
+	{
+		StartMatch("Easy");
+		AI soldier = Soldier(1).GetComponent<AI>();
+		Me.transform.position = soldier.initialPosition + new Vector3(0, 0, -6);
+		AIController.Instance.ResetAIs(); // as Play Again restarts them
+		Assert.Equal(AI.EnemyStates.COMBAT, soldier.currentState);
+		Assert.Equal(AI.EnemyStates.IDLE, Soldier(2).GetComponent<AI>().currentState);
+	}
+
+	[Fact]
 	public void WalkingOffTheEastEdgeFallsToDeathWithoutAKill()
 	{
 		StartMatch("Easy");
 		Me.transform.position = new Vector3(17, 0, 0);
 		Run("axis Horizontal 1", "wait 2");
 		Assert.True(Me.CannotMove);
-		Run("axis Horizontal 0", "wait 5");
+		Run("axis Horizontal 0", "wait 8"); // a soldier's first sighting slows the game meanwhile
 		Assert.True(Me.dead);
 		Assert.Contains("You were KILLED!!!", Screen);
 		Assert.Contains("Black Gold Earned = 0", Screen);
