@@ -561,7 +561,7 @@ public class SettingsManager : MonoBehaviour
     //on saved data is read here
     public void OnSavedGameDataRead(SavedGameRequestStatus status, byte[] data)
     {
-        if (status == SavedGameRequestStatus.Success)
+        if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             // Data was successfully read. Do something with it here
             string jsonData = Encoding.ASCII.GetString(data);
@@ -621,7 +621,7 @@ public class SettingsManager : MonoBehaviour
     /// <param name="data"></param>
     public void OnSavedGameDataReadForDisplay(SavedGameRequestStatus status, byte[] data)
     {
-        if (status == SavedGameRequestStatus.Success)
+        if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             // Data was successfully read. Do something with it here
             string jsonData = Encoding.ASCII.GetString(data);
@@ -639,7 +639,7 @@ public class SettingsManager : MonoBehaviour
 
     public void OnSavedGameDataReadForUpgrade(SavedGameRequestStatus status, byte[] data)
     {
-        if (status == SavedGameRequestStatus.Success)
+        if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             print("Save Game Opened");
             // Data was successfully read. Do something with it here
@@ -699,8 +699,8 @@ public class SettingsManager : MonoBehaviour
         }
         else
         {
-            // A failed read is treated like having no cloud data: local XP is converted and the
-            // result is saved to the cloud.
+            // A failed read, or a cloud file never written (empty data), is treated like having no
+            // cloud data: local XP is converted and the result is saved to the cloud.
             upgradeProcess.SetActive(false);
             upgradePleaseWaitScreen.SetActive(false);
             Saver.SaveInt("saveVersion", GameManager.Instance.CompatibleSaveVersion);
