@@ -477,7 +477,7 @@ public class SettingsManager : MonoBehaviour
             {
 
                 //Saving code
-                byte[] dataToSave = Encoding.ASCII.GetBytes(Saver.GetJsonData());
+                byte[] dataToSave = Encoding.UTF8.GetBytes(Saver.GetJsonData());
 
                 ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 
@@ -564,8 +564,8 @@ public class SettingsManager : MonoBehaviour
         if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             // Data was successfully read. Do something with it here
-            string jsonData = Encoding.ASCII.GetString(data);
-            // Decoded as ASCII, matching how OnSavedGameOpened encodes the data.
+            string jsonData = Encoding.UTF8.GetString(data);
+            // Decoded as UTF-8, matching how OnSavedGameOpened encodes the data.
             Saver.PlayerSaveData cloudloadedPlayerSaveData = JsonUtility.FromJson<Saver.PlayerSaveData>(jsonData);
             // The cloud copy replaces local data without asking only when both its black gold and
             // its XP are at least the local values; equal values count as safe. Any loss needs
@@ -624,7 +624,7 @@ public class SettingsManager : MonoBehaviour
         if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             // Data was successfully read. Do something with it here
-            string jsonData = Encoding.ASCII.GetString(data);
+            string jsonData = Encoding.UTF8.GetString(data);
             Saver.PlayerSaveData cloudloadedPlayerSaveData = JsonUtility.FromJson<Saver.PlayerSaveData>(jsonData);
             SetStatus("XP saved on phone= " + XP + "\nXP saved on cloud= " + cloudloadedPlayerSaveData.xp +
                       "\nBlackGold saved on phone= " + Saver.GetInt("bgold", 0) +
@@ -643,7 +643,7 @@ public class SettingsManager : MonoBehaviour
         {
             print("Save Game Opened");
             // Data was successfully read. Do something with it here
-            string jsonData = Encoding.ASCII.GetString(data);
+            string jsonData = Encoding.UTF8.GetString(data);
             Saver.PlayerSaveData cloudloadedPlayerSaveData = JsonUtility.FromJson<Saver.PlayerSaveData>(jsonData);
 
             // There are three cases. A cloud save from before black gold converts whichever XP is
@@ -693,7 +693,7 @@ public class SettingsManager : MonoBehaviour
                 () =>
                 {
                     Saver.SaveFromJson(jsonData);
-                });
+                }, OnUpgradeBoxNoButtonClicked);
 
             }
         }
@@ -797,8 +797,8 @@ public class SettingsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Declining sign-in converts only the local XP, stamps the version so the panel is not shown
-    /// again, and leaves the cloud untouched.
+    /// Declining sign-in, or the overwrite by a cloud save with less black gold, converts only the
+    /// local XP, stamps the version so the panel is not shown again, and leaves the cloud untouched.
     /// </summary>
     public void OnUpgradeBoxNoButtonClicked()
     {
