@@ -173,7 +173,7 @@ public class CharacterCustomizer : MonoBehaviour
 
 	void OnDisable()
 	{
-		StopCoroutine(updateShape());
+		StopAllCoroutines();
 		DeleteCharacter();
 	}
 
@@ -752,6 +752,7 @@ public class CharacterCustomizer : MonoBehaviour
 
 			SetSlidersToDefault();
 			characterReady = true;
+			onCharacterGenerated(GO);
 		});
 
 
