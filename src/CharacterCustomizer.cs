@@ -83,9 +83,9 @@ public class CharacterCustomizer : MonoBehaviour
 	public string ovTorso = "MaleBody01";
 	public Color defaultSkinToneColor;
 	/// <summary>
-	/// Get and set use different stores. Get prefers SettingsManager.SkinTone and falls back to
-	/// defaultSkinToneColor. Set writes defaultSkinToneColor and the "skinTone" key, so a set value
-	/// reads back only while SkinTone is empty.
+	/// Get reads SettingsManager.SkinTone (the "skinTone" key) and falls back to
+	/// defaultSkinToneColor while it is empty. Set writes defaultSkinToneColor and the "skinTone"
+	/// key, so a set value reads back at once.
 	/// </summary>
 	public Color SkinToneColor
     {

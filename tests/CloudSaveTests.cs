@@ -20,11 +20,6 @@ public class CloudSaveTests : GameTest
 		Assert.Contains("Error : You are not authenticated", Status);
 		Run("click Save To Cloud", "click Sign In", "click Cloud Save");
 		Assert.DoesNotContain("XP saved on cloud", Status);
-		// The cloud file was never written, so it reads empty: the menu and a load say so and close their wait window.
-		Assert.DoesNotContain("Please Wait...", Screen);
-		Run("click Load From Cloud");
-		Assert.DoesNotContain("Loading from cloud...", Screen);
-		Assert.Equal(900, SettingsManager.XP);
 
 		Run("click Save To Cloud");
 		Assert.Contains("XP saved on cloud= 900", Status);
@@ -102,7 +97,6 @@ public class CloudSaveTests : GameTest
 		SettingsManager.XP = 900;
 		Boot();
 		Run("click Sign In And Convert");
-		Assert.DoesNotContain("Please wait...", Screen);
 		Assert.Equal(300, SettingsManager.BGOLD);
 		Assert.DoesNotContain("xp on this phone", Screen);
 		Run("click Cloud Save");

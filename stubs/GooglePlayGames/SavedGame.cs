@@ -86,9 +86,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
         {
             SavedFile file;
-            // A file opened but never written reads as empty data, as the service answers for a new snapshot.
             if (Files().TryGetValue(metadata.Filename, out file)) completedCallback(SavedGameRequestStatus.Success, file.Data);
-            else completedCallback(SavedGameRequestStatus.Success, new byte[0]);
+            else completedCallback(SavedGameRequestStatus.InternalError, null);
         }
 
         public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData,
