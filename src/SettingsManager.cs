@@ -477,7 +477,7 @@ public class SettingsManager : MonoBehaviour
             {
 
                 //Saving code
-                byte[] dataToSave = Encoding.ASCII.GetBytes(Saver.GetJsonData());
+                byte[] dataToSave = Encoding.UTF8.GetBytes(Saver.GetJsonData());
 
                 ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 
@@ -561,11 +561,11 @@ public class SettingsManager : MonoBehaviour
     //on saved data is read here
     public void OnSavedGameDataRead(SavedGameRequestStatus status, byte[] data)
     {
-        if (status == SavedGameRequestStatus.Success)
+        if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             // Data was successfully read. Do something with it here
-            string jsonData = Encoding.ASCII.GetString(data);
-            // Decoded as ASCII, matching how OnSavedGameOpened encodes the data.
+            string jsonData = Encoding.UTF8.GetString(data);
+            // Decoded as UTF-8, matching how OnSavedGameOpened encodes the data.
             Saver.PlayerSaveData cloudloadedPlayerSaveData = JsonUtility.FromJson<Saver.PlayerSaveData>(jsonData);
             // The cloud copy replaces local data without asking only when both its black gold and
             // its XP are at least the local values; equal values count as safe. Any loss needs
@@ -621,10 +621,10 @@ public class SettingsManager : MonoBehaviour
     /// <param name="data"></param>
     public void OnSavedGameDataReadForDisplay(SavedGameRequestStatus status, byte[] data)
     {
-        if (status == SavedGameRequestStatus.Success)
+        if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             // Data was successfully read. Do something with it here
-            string jsonData = Encoding.ASCII.GetString(data);
+            string jsonData = Encoding.UTF8.GetString(data);
             Saver.PlayerSaveData cloudloadedPlayerSaveData = JsonUtility.FromJson<Saver.PlayerSaveData>(jsonData);
             SetStatus("XP saved on phone= " + XP + "\nXP saved on cloud= " + cloudloadedPlayerSaveData.xp +
                       "\nBlackGold saved on phone= " + Saver.GetInt("bgold", 0) +
@@ -639,11 +639,11 @@ public class SettingsManager : MonoBehaviour
 
     public void OnSavedGameDataReadForUpgrade(SavedGameRequestStatus status, byte[] data)
     {
-        if (status == SavedGameRequestStatus.Success)
+        if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             print("Save Game Opened");
             // Data was successfully read. Do something with it here
-            string jsonData = Encoding.ASCII.GetString(data);
+            string jsonData = Encoding.UTF8.GetString(data);
             Saver.PlayerSaveData cloudloadedPlayerSaveData = JsonUtility.FromJson<Saver.PlayerSaveData>(jsonData);
 
             // There are three cases. A cloud save from before black gold converts whichever XP is
@@ -693,14 +693,14 @@ public class SettingsManager : MonoBehaviour
                 () =>
                 {
                     Saver.SaveFromJson(jsonData);
-                });
+                }, OnUpgradeBoxNoButtonClicked);
 
             }
         }
         else
         {
-            // A failed read is treated like having no cloud data: local XP is converted and the
-            // result is saved to the cloud.
+            // A failed read, or a cloud file never written (empty data), is treated like having no
+            // cloud data: local XP is converted and the result is saved to the cloud.
             upgradeProcess.SetActive(false);
             upgradePleaseWaitScreen.SetActive(false);
             Saver.SaveInt("saveVersion", GameManager.Instance.CompatibleSaveVersion);
@@ -797,8 +797,8 @@ public class SettingsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Declining sign-in converts only the local XP, stamps the version so the panel is not shown
-    /// again, and leaves the cloud untouched.
+    /// Declining sign-in, or the overwrite by a cloud save with less black gold, converts only the
+    /// local XP, stamps the version so the panel is not shown again, and leaves the cloud untouched.
     /// </summary>
     public void OnUpgradeBoxNoButtonClicked()
     {
