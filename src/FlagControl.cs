@@ -118,7 +118,9 @@ public class FlagControl : MonoBehaviour {
         HudManager.Instance.SetFlagTimerText(remainingTime + string.Empty);
 
         // The first tick comes after one second, then one every second. With maxTime 30, the round
-        // ends 30 seconds after one team holds every flag.
+        // ends 30 seconds after one team holds every flag. A running countdown is cancelled first,
+        // so a restart does not tick twice a second.
+        CancelInvoke("DecreaseOneSecond");
         InvokeRepeating("DecreaseOneSecond", 1f, 1f);
     }
 

@@ -85,7 +85,10 @@ public class CaptureTheAreaTests : MatchTest
 		Assert.Equal("", HudManager.Instance.flagTimer.text);
 		Received("Flag2", 1);
 		Assert.Equal("30", HudManager.Instance.flagTimer.text);
+		// A teammate finishing the same capture restarts the countdown, which still ticks once a second.
+		Received("Flag2", 1);
 		Run("wait 2");
+		Assert.Equal("28", HudManager.Instance.flagTimer.text);
 		Received("Flag2", 0);
 		Assert.Equal("", HudManager.Instance.flagTimer.text);
 		Run("wait 30");
