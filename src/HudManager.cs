@@ -1037,10 +1037,13 @@ public class HudManager : MonoBehaviour
 
         if (!allScoreListItems.ContainsKey(playerId))
         {
-            // A full list gives its last row back to the pool before the new one is added.
+            // A full list gives its last row back to the pool before the new one is added, and that
+            // row's player no longer maps to it.
             if (parentToUse.childCount > maxRowsScoresList - 1)
             {
-                parentToUse.GetChild(parentToUse.childCount - 1).GetComponent<ScoresListItem>().ManualPool();
+                ScoresListItem lastRow = parentToUse.GetChild(parentToUse.childCount - 1).GetComponent<ScoresListItem>();
+                allScoreListItems.Remove(lastRow.playerId);
+                lastRow.ManualPool();
             }
 
             GameObject go1 = ObjectPool.Instance.GetObjectForType(scoresListItemPrefab.name, false);

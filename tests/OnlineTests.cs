@@ -1,6 +1,7 @@
 // Online play over the Google Play stand-in, where a room holds only the local user; and the base of
 // the tests that play such a match.
 using System;
+using System.Linq;
 using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
 using Xunit;
@@ -107,6 +108,19 @@ public class OnlineTests : MatchTest
 		Assert.True(soldier.dead && me.health < 10, me.health + Screen);
 		Assert.Contains("Player  [Galil-AR]  Soldier1", Screen);
 		Assert.Equal(1, MatchManager.Instance.thisMatchScore.closeKills + MatchManager.Instance.thisMatchScore.normalKills);
+	}
+
+	[Fact]
+	public void APlayerJoiningAFullScoreboardGetsARowOfItsOwn()
+	{
+		PastFirstStart();
+		StartOnlineMatch();
+		HudManager hud = HudManager.Instance;
+		for (int i = 1; i <= 7; i++)
+			hud.AddScoreEntry("p" + i, "P" + i, 0, 800 - 100 * i, 0, 1);
+		hud.AddScoreEntry("p8", "P8", 0, 650, 0, 1);
+		hud.AddScoreEntry("p7", "P7", 0, 150, 0, 1);
+		Assert.Equal(new[] { "P1", "P8", "P2", "P3", "P4", "P5", "P7" }, hud.normalList.Cast<Transform>().Select(t => t.GetComponent<ScoresListItem>().nameText.text));
 	}
 
 	[Fact]
