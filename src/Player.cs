@@ -230,6 +230,7 @@ public class Player : MonoBehaviour {
 
 		Vector3 myRotation = bulletObject.transform.eulerAngles;
 		myRotation.Set (90.0f, bulletObject.transform.eulerAngles.y, bulletObject.transform.eulerAngles.z);
+		bulletObject.transform.eulerAngles = myRotation;
 
 		playerSounder.PlayReceiveBulletSound ();
 
@@ -249,7 +250,8 @@ public class Player : MonoBehaviour {
 
 	public void TouchedDeathPlane()
 	{
-		if (!isLocal || dead) {
+		// The owner handles the fall: the local player its own, the host its AI soldiers.
+		if (!(isLocal || isAI && PlayersManager.IAmHost ()) || dead) {
 			return;
 		}
 
@@ -440,6 +442,7 @@ public class Player : MonoBehaviour {
 
 			Vector3 myRotation = bulletObject.transform.eulerAngles;
 			myRotation.Set (90.0f, bulletObject.transform.eulerAngles.y, bulletObject.transform.eulerAngles.z);
+			bulletObject.transform.eulerAngles = myRotation;
 
 			playerSounder.PlayReceiveBulletSound ();
 		}

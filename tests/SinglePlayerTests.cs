@@ -108,6 +108,21 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
+	public void ASoldierFallingOffTheEastEdgeDiesAndCountsAsGoneForTheWin()
+	{
+		StartMatch("Easy");
+		Soldier(3).transform.position = new Vector3(22, 0, 0);
+		Run("wait 5");
+		Assert.True(Soldier(3).dead);
+		Assert.Contains("2 left", Screen);
+		Soldier(1).TakeBulletHit(Me.name, 100, Soldier(1).transform.position);
+		Soldier(2).TakeMeleeHit(Me.name, 100);
+		Run("wait 5");
+		Assert.Contains("You WON in", Screen);
+		Assert.Contains("Rewards: 1 X Long Distance Kills = 200 XP | 1 X Melee Kills = 200 XP | Black Gold Earned = 400", Screen);
+	}
+
+	[Fact]
 	public void WalkingOffTheEastEdgeFallsToDeathWithoutAKill()
 	{
 		StartMatch("Easy");
