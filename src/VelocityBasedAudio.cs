@@ -68,12 +68,13 @@ public class VelocityBasedAudio : MonoBehaviour
 				audioSource.volume = _currentVolume;
 				break;
 			case RepeatingAudioStyle.VelocityDependent:
-				// _minVelocity is 0, so div is speed / 6. At speed 3, div is 0.5, giving
+				// _minVelocity is 0, so div is speed / 6, at most 1. At speed 3, div is 0.5, giving
 				// _currentVolume 0.6 and a next gap of 3 s; faster movement means shorter gaps.
-				float div = velocity / (_maxVelocity - (_minVelocity));
+				float div = Mathf.Clamp01(velocity / (_maxVelocity - (_minVelocity)));
 				if (velocity > 0.25)
 				{
 					_currentVolume = minVolume + div * (maxVolume - (minVolume));
+					audioSource.volume = _currentVolume;
 					if (Time.time > _currentDelay)
 					{
 						audioSource.clip = audioClips[Random.Range(0, audioClips.Length)];

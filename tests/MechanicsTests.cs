@@ -28,6 +28,8 @@ public class MechanicsTests : GameTest
 		Run("axis Vertical 1", "wait 0.5", "axis Vertical 0");
 		Assert.InRange(Me.transform.position.z - start.z, 2, 3);
 		Assert.Equal(start.x, Me.transform.position.x, 1);
+		// Footsteps at about 5 m/s of the 6 m/s top: about 0.2 + 5/6 of the way to 1.
+		Assert.InRange(Me.GetComponentInChildren<VelocityBasedAudio>().GetComponent<AudioSource>().volume, 0.8f, 0.9f);
 
 		Run("press Switch");
 		Assert.Equal(("P250", "12", "48"), Gun);
