@@ -25,7 +25,7 @@ public class C4Explode : MonoBehaviour {
 
 	IEnumerator ExplosionCoroutine () {
 		yield return null;
-		GameObject particlePrefab = ObjectPool.Instance.GetObjectForType ("Explosion", false) as GameObject;
+		GameObject particlePrefab = ObjectPool.Instance.GetObjectForType (particlesPrefabName, false) as GameObject;
 		particlePrefab.transform.position = transform.position;
 		print ("Grenade exploded");
 		if (explosionSound != null) {

@@ -98,6 +98,7 @@ public class Lazer : MonoBehaviour {
                 pointer.transform.rotation = Quaternion.LookRotation(hit.normal, transform.up);
                 Vector3 correctPointerEulerAngles = pointer.transform.eulerAngles;
                 correctPointerEulerAngles.Set(90, pointer.transform.eulerAngles.y, pointer.transform.eulerAngles.z);
+                pointer.transform.eulerAngles = correctPointerEulerAngles;
             }
         }
     }

@@ -186,9 +186,11 @@ public class Window : MonoBehaviour
 		// visible.
 		HideAllWindows ();
 		if (onPositive != null) {
-			onPositive ();
-			// Cleared after the call so a repeated click or Submit cannot run it twice.
+			OnWindowPositiveButton positive = onPositive;
+			// Cleared before the call so a repeated click or Submit cannot run it twice, and a
+			// window the callback opens keeps its own.
 			onPositive = null;
+			positive ();
 		}
 	}
 
