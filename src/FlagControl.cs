@@ -33,6 +33,8 @@ public class FlagControl : MonoBehaviour {
         // The order of found objects is not guaranteed, so FlagChanged matches flags by name
         // instead of by index.
         flags = GameObject.FindGameObjectsWithTag("Flag");
+        // A countdown left running by an earlier match must not end this one.
+        CancelInvoke("DecreaseOneSecond");
 
         if(isAFlagGame) {
             ItIsAFlagGame();

@@ -96,5 +96,16 @@ public class CaptureTheAreaTests : MatchTest
 
 		WaitUntil(() => !MatchManager.Instance.matchRunning, 180);
 		Assert.StartsWith("Your Team Lost.", HudManager.Instance.commonHeaderText.text);
+
+		// The countdown of a match left while it runs does not end the next match.
+		Run("click Exit", "wait 16");
+		StartOnlineMatch("Capture The Area");
+		Received("Flag1", 1);
+		Received("Flag2", 1);
+		Received("Flag3", 1);
+		Run("click Pause", "click Leave Match", "click Yes");
+		StartOnlineMatch();
+		Run("wait 25");
+		Assert.True(MatchManager.Instance.matchRunning);
 	}
 }
