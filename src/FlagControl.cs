@@ -33,8 +33,9 @@ public class FlagControl : MonoBehaviour {
         // The order of found objects is not guaranteed, so FlagChanged matches flags by name
         // instead of by index.
         flags = GameObject.FindGameObjectsWithTag("Flag");
-        // A countdown left running by an earlier match must not end this one.
+        // A countdown left running by an earlier match must not end this one, nor show its time.
         CancelInvoke("DecreaseOneSecond");
+        HudManager.Instance.SetFlagTimerText(string.Empty);
 
         if(isAFlagGame) {
             ItIsAFlagGame();

@@ -105,6 +105,7 @@ public class CaptureTheAreaTests : MatchTest
 		Received("Flag3", 1);
 		Run("click Pause", "click Leave Match", "click Yes");
 		StartOnlineMatch();
+		Assert.Equal("", HudManager.Instance.flagTimer.text);
 		Run("wait 25");
 		Assert.True(MatchManager.Instance.matchRunning);
 	}
