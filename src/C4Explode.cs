@@ -56,11 +56,12 @@ public class C4Explode : MonoBehaviour {
 								// The attacker is always reported as localPlayer.
 								PlayersManager.GetPlayer (killedPlayerName).TakeGrenadeHit (localPlayer.gameObject.name, damage, transform.position);
 							} else {
-								// Online, only the local player takes real damage; other targets
-								// are simulated, and a message is sent for every target hit.
-								if (killedPlayerName == localPlayer.gameObject.name) {
-									//It's me! Take this another grenade hit
-									localPlayer.TakeGrenadeHit (localPlayer.gameObject.name, damage, transform.position);
+								// Online, only the local player, and on the host an AI, takes real
+								// damage; other targets are simulated, and a message is sent for
+								// every target hit.
+								if (killedPlayerName == localPlayer.gameObject.name || hit.tag == GameManager.TAG_AI && PlayersManager.IAmHost ()) {
+									//It's me, or an AI I host! Take this grenade hit here
+									PlayersManager.GetPlayer (killedPlayerName).TakeGrenadeHit (localPlayer.gameObject.name, damage, transform.position);
 								} else {
 									//Don't take grenade damage if I am not the one who has been hit
 									PlayersManager.GetPlayer(killedPlayerName).SimulateGrenadeHit(transform.position, damage);

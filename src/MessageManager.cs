@@ -163,8 +163,9 @@ public class MessageManager : MonoBehaviour
                 victim = PlayersManager.GetPlayer(victimId);
                 Debug.LogError("received grenade hit message");
 
+                // The host takes the hits on its AI, as it does their bullet hits.
                 if (victim.isLocal || GameManager.connectionMode ==
-                    GameManager.ConnectionModes.SinglePlayer)
+                    GameManager.ConnectionModes.SinglePlayer || victim.isAI && PlayersManager.IAmHost())
                 {
                     Debug.LogError("received grenade hit message and victim is local");
                     victim.TakeGrenadeHit(senderId, damage, hitPosition);

@@ -111,6 +111,20 @@ public class OnlineTests : MatchTest
 	}
 
 	[Fact]
+	public void CoopHostsC4HurtsASoldier()
+	{
+		PastFirstStart();
+		SettingsManager.Throwable = ThrowableController.ThrowableType.C4;
+		StartOnlineMatch("Co-op");
+		Run("press Grenade", "wait 3");
+		Player soldier = AIController.aiPlayers["Soldier1"];
+		Vector3 c4 = Active<C4Explode>().transform.position;
+		soldier.transform.position = new Vector3(c4.x + 1.5f, 0, c4.z);
+		Run("click Blast", "wait 0.1");
+		Assert.InRange((int)soldier.health, 0, 9);
+	}
+
+	[Fact]
 	public void APlayerJoiningAFullScoreboardGetsARowOfItsOwn()
 	{
 		PastFirstStart();
