@@ -33,6 +33,9 @@ public class FlagControl : MonoBehaviour {
         // The order of found objects is not guaranteed, so FlagChanged matches flags by name
         // instead of by index.
         flags = GameObject.FindGameObjectsWithTag("Flag");
+        // A countdown left running by an earlier match must not end this one, nor show its time.
+        CancelInvoke("DecreaseOneSecond");
+        HudManager.Instance.SetFlagTimerText(string.Empty);
 
         if(isAFlagGame) {
             ItIsAFlagGame();
@@ -118,7 +121,9 @@ public class FlagControl : MonoBehaviour {
         HudManager.Instance.SetFlagTimerText(remainingTime + string.Empty);
 
         // The first tick comes after one second, then one every second. With maxTime 30, the round
-        // ends 30 seconds after one team holds every flag.
+        // ends 30 seconds after one team holds every flag. A running countdown is cancelled first,
+        // so a restart does not tick twice a second.
+        CancelInvoke("DecreaseOneSecond");
         InvokeRepeating("DecreaseOneSecond", 1f, 1f);
     }
 

@@ -85,7 +85,10 @@ public class CaptureTheAreaTests : MatchTest
 		Assert.Equal("", HudManager.Instance.flagTimer.text);
 		Received("Flag2", 1);
 		Assert.Equal("30", HudManager.Instance.flagTimer.text);
+		// A teammate finishing the same capture restarts the countdown, which still ticks once a second.
+		Received("Flag2", 1);
 		Run("wait 2");
+		Assert.Equal("28", HudManager.Instance.flagTimer.text);
 		Received("Flag2", 0);
 		Assert.Equal("", HudManager.Instance.flagTimer.text);
 		Run("wait 30");
@@ -93,5 +96,17 @@ public class CaptureTheAreaTests : MatchTest
 
 		WaitUntil(() => !MatchManager.Instance.matchRunning, 180);
 		Assert.StartsWith("Your Team Lost.", HudManager.Instance.commonHeaderText.text);
+
+		// The countdown of a match left while it runs does not end the next match.
+		Run("click Exit", "wait 16");
+		StartOnlineMatch("Capture The Area");
+		Received("Flag1", 1);
+		Received("Flag2", 1);
+		Received("Flag3", 1);
+		Run("click Pause", "click Leave Match", "click Yes");
+		StartOnlineMatch();
+		Assert.Equal("", HudManager.Instance.flagTimer.text);
+		Run("wait 25");
+		Assert.True(MatchManager.Instance.matchRunning);
 	}
 }
