@@ -65,16 +65,16 @@ public class GrenadeExplode : MonoBehaviour {
                         // Targets near the edge round down to 0 and take no hit.
                         if(appliedDamage > 0) {
                             // Single player applies the hit directly. In multiplayer only the
-                            // local player takes real damage, other players get a simulated hit,
-                            // and the hit is broadcast either way.
+                            // local player, and on the host an AI, takes real damage, other players
+                            // get a simulated hit, and the hit is broadcast either way.
                             if(GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
 
                                 PlayersManager.GetPlayer(hitPlayerGOName).TakeGrenadeHit(localPlayer.gameObject.name, appliedDamage, transform.position);
 
                             } else {
                                 
-                                if(hitPlayerGOName == localPlayer.gameObject.name) {
-                                    localPlayer.TakeGrenadeHit(localPlayer.gameObject.name, appliedDamage, transform.position);
+                                if(hitPlayerGOName == localPlayer.gameObject.name || c.tag == GameManager.TAG_AI && PlayersManager.IAmHost()) {
+                                    PlayersManager.GetPlayer(hitPlayerGOName).TakeGrenadeHit(localPlayer.gameObject.name, appliedDamage, transform.position);
                                 } else {
                                     PlayersManager.GetPlayer(hitPlayerGOName).SimulateGrenadeHit(transform.position, appliedDamage);
                                 }

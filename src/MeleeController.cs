@@ -61,7 +61,8 @@ public class MeleeController : MonoBehaviour {
 
 		Player victim = PlayersManager.GetPlayer (victimName);
 
-		if (GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
+		// The host takes the hits on its AI, as it does their bullet hits.
+		if (GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer || victim.isAI && PlayersManager.IAmHost ()) {
 			victim.TakeMeleeHit (gameObject.name, damage);
 		} else {
 			victim.SimulateMeleeHit (gameObject.name);

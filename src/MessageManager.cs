@@ -181,8 +181,9 @@ public class MessageManager : MonoBehaviour
                 damage = reader.ReadInt();
                 victim = PlayersManager.GetPlayer(victimId);
 
+                // The host takes the hits on its AI, as it does their bullet hits.
                 if (victim.isLocal || GameManager.connectionMode ==
-                    GameManager.ConnectionModes.SinglePlayer)
+                    GameManager.ConnectionModes.SinglePlayer || victim.isAI && PlayersManager.IAmHost())
                 {
                     victim.TakeMeleeHit(senderId, damage);
                 }

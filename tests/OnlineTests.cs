@@ -125,6 +125,26 @@ public class OnlineTests : MatchTest
 	}
 
 	[Fact]
+	public void CoopHostsGrenadeAndMeleeHurtSoldiers()
+	{
+		PastFirstStart();
+		StartOnlineMatch("Co-op");
+		Player me = Player.LocalInstance, first = AIController.aiPlayers["Soldier1"], second = AIController.aiPlayers["Soldier2"];
+		Run("press Grenade");
+		WaitUntil(() => Active<GrenadeExplode>() != null, 3);
+		Transform grenade = Active<GrenadeExplode>().transform;
+		WaitUntil(() =>
+		{
+			first.transform.position = new Vector3(grenade.position.x + 1.5f, 0, grenade.position.z);
+			return !grenade.gameObject.activeSelf;
+		}, 6);
+		Assert.InRange((int)first.health, 0, 9);
+		second.transform.position = me.transform.position + me.transform.forward * 1.3f;
+		Run("press Melee", "wait 1.2");
+		Assert.Equal(6, (int)second.health);
+	}
+
+	[Fact]
 	public void APlayerJoiningAFullScoreboardGetsARowOfItsOwn()
 	{
 		PastFirstStart();
