@@ -16,7 +16,7 @@ public class AI : MonoBehaviour {
     [Multiline(6)]
     public string status;
     public Gun gun;
-    public AI.EnemyStates currentState; // The state that the enemy is in.
+    public EnemyStates currentState; // The state that the enemy is in.
 
     [Header("Patrol")]
     public Transform[] patrolWaypoints; // Array of the locations of nodes, which define to where the enemy should patrol. These will be the relative position from the enemy and will place them in the world when the selection starts as the coordinates are relative to the parent.
@@ -366,7 +366,7 @@ public class AI : MonoBehaviour {
             case EnemyStates.COMBAT: {
                     // Not seeing the player for runIfOutOfSightFor seconds (5 by default) makes
                     // the enemy leave COMBAT and run at the player.
-                    if ((Time.time > lastSightTime + this.runIfOutOfSightFor)) {
+                    if (Time.time > lastSightTime + this.runIfOutOfSightFor) {
                         this.StopEverythingAndGoToPlayerAndShoot("from combat state from update function");
                         return;
                     }

@@ -181,8 +181,8 @@ public class CharacterCustomizer : MonoBehaviour
 	{
 		ElvaroUtils.PopulateList(topsList, topsListItem, clothesTops.Length, 70f, delegate (GameObject item, int itemIndex)
 		{
-			item.GetComponent<UnityEngine.UI.Button>().transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = clothesTops[itemIndex].displayName;
-			item.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { SetTopClothing(itemIndex); });
+			item.GetComponent<Button>().transform.GetChild(0).GetComponent<Text>().text = clothesTops[itemIndex].displayName;
+			item.GetComponent<Button>().onClick.AddListener(() => { SetTopClothing(itemIndex); });
 		});
 	}
 
@@ -190,8 +190,8 @@ public class CharacterCustomizer : MonoBehaviour
 	{
 		ElvaroUtils.PopulateList(hatsList, hatsListItem, hats.Length, 70f, delegate (GameObject item, int itemIndex)
 		{
-			item.GetComponent<UnityEngine.UI.Button>().transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = hats[itemIndex].displayName;
-			item.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { SetHat(itemIndex); });
+			item.GetComponent<Button>().transform.GetChild(0).GetComponent<Text>().text = hats[itemIndex].displayName;
+			item.GetComponent<Button>().onClick.AddListener(() => { SetHat(itemIndex); });
 		});
 	}
 
@@ -204,7 +204,7 @@ public class CharacterCustomizer : MonoBehaviour
 	{
 		// Serialises the current avatar's recipe through a throwaway UMATextRecipe. Needs
 		// InstantiateCharacter to have run first.
-		UMATextRecipe tempRecipe = (UMATextRecipe)ScriptableObject.CreateInstance<UMATextRecipe>();
+		UMATextRecipe tempRecipe = ScriptableObject.CreateInstance<UMATextRecipe>();
 		tempRecipe.Save(tempDynamicAvatar.umaData.umaRecipe, tempDynamicAvatar.context);
 		SaveString = tempRecipe.recipeString;
 		Destroy(tempRecipe);
@@ -214,20 +214,20 @@ public class CharacterCustomizer : MonoBehaviour
 	public void Load(UMADynamicAvatar umaDynamicAvatar)
 	{
 		SaveString = Saver.GetString("characterRecipe", string.Empty);
-		UMATextRecipe tempRecipe = (UMATextRecipe)ScriptableObject.CreateInstance<UMATextRecipe>();
+		UMATextRecipe tempRecipe = ScriptableObject.CreateInstance<UMATextRecipe>();
 		tempRecipe.recipeString = SaveString;
 
-		umaDynamicAvatar.Load((UMA.UMARecipeBase)tempRecipe);
+		umaDynamicAvatar.Load(tempRecipe);
 		Destroy(tempRecipe);
 	}
 
 	public void Load(UMADynamicAvatar umaDynamicAvatar, string givenRecipe)
 	{
 		SaveString = givenRecipe;
-		UMATextRecipe tempRecipe = (UMATextRecipe)ScriptableObject.CreateInstance<UMATextRecipe>();
+		UMATextRecipe tempRecipe = ScriptableObject.CreateInstance<UMATextRecipe>();
 		tempRecipe.recipeString = SaveString;
 
-		umaDynamicAvatar.Load((UMA.UMARecipeBase)tempRecipe);
+		umaDynamicAvatar.Load(tempRecipe);
 		Destroy(tempRecipe);
 	}
 
@@ -389,7 +389,7 @@ public class CharacterCustomizer : MonoBehaviour
 
 		if (slotLibrary == null)
 		{
-			UnityEngine.Debug.LogError("SlotLibrary not assigned to character customizer");
+			Debug.LogError("SlotLibrary not assigned to character customizer");
 		}
 		ColorOverlay(snHands, "MaleBody01", SkinToneColor);
 		ColorOverlay(snFace, "MaleHead02", SkinToneColor);
@@ -526,7 +526,7 @@ public class CharacterCustomizer : MonoBehaviour
 	{
 		if (slotLibrary == null)
 		{
-			UnityEngine.Debug.LogError("SlotLibrary not assigned to character customizer");
+			Debug.LogError("SlotLibrary not assigned to character customizer");
 		}
 
 		//If the character isnt in scene yet, leave it, else after a while clothes reset
@@ -645,7 +645,7 @@ public class CharacterCustomizer : MonoBehaviour
 	{
 		if (slotLibrary == null)
 		{
-			UnityEngine.Debug.LogError("SlotLibrary not assigned to character customizer");
+			Debug.LogError("SlotLibrary not assigned to character customizer");
 		}
 		umaData.umaRecipe.slotDataList[slotnumber] = slotLibrary.InstantiateSlot(SlotName);
 	}

@@ -118,7 +118,7 @@ public class FlagControl : MonoBehaviour {
         timerRunning = true;
         remainingTime = maxTime;
         
-        HudManager.Instance.SetFlagTimerText(remainingTime + string.Empty);
+        HudManager.Instance.SetFlagTimerText(remainingTime.ToString());
 
         // The first tick comes after one second, then one every second. With maxTime 30, the round
         // ends 30 seconds after one team holds every flag. A running countdown is cancelled first,
@@ -130,7 +130,7 @@ public class FlagControl : MonoBehaviour {
     void DecreaseOneSecond() {
         remainingTime--;
 
-        HudManager.Instance.SetFlagTimerText(remainingTime + string.Empty);
+        HudManager.Instance.SetFlagTimerText(remainingTime.ToString());
 
         // At zero the round ends and ticking is cancelled, so the timer never counts below zero.
         if(remainingTime == 0) {

@@ -79,7 +79,7 @@ public class Gun : MonoBehaviour {
     public void AlertSurroundings() {
         // Only colliders on alertLayerMask within soundDistance are checked, and only AI-tagged
         // ones react.
-        Collider[] cols = Physics.OverlapSphere(transform.position, soundDistance, (int) alertLayerMask);
+        Collider[] cols = Physics.OverlapSphere(transform.position, soundDistance, alertLayerMask);
         if(cols != null) {
             for(int i = 0; i < cols.Length; i++) {
                 if(cols[i].tag == GameManager.TAG_AI) {

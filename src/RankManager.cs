@@ -90,7 +90,7 @@ public class RankManager : MonoBehaviour {
         int currentProgress = Saver.GetInt("xp",0);
         int currentRankXP = ranks[currentRankLevel-1].xp;
         int nextRankXP = ranks[currentRankLevel].xp;
-        float percentage = (float)(currentProgress - currentRankXP) / (float)(nextRankXP - currentRankXP);
+        float percentage = (float)(currentProgress - currentRankXP) / (nextRankXP - currentRankXP);
         print("percentage " + percentage + " = " + (currentProgress - currentRankXP) + " / " + (nextRankXP - currentRankXP)); 
         return percentage;
     }

@@ -139,7 +139,7 @@ public class UIManager : MonoBehaviour
 
 	void OnApplicationFocus (bool focus)
 	{
-		if (focus == true) {
+		if (focus) {
 			// Only an open wait window is closed when focus returns; info and action windows stay
 			// up.
 			WindowManager.HideWaitWindow ();

@@ -13,6 +13,6 @@ public class UniqueNumberCounter
     }
     public static string GetAnotherString()
     {
-        return string.Empty + (number++);
+        return (number++).ToString();
     }
 }

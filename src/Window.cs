@@ -56,18 +56,18 @@ public class Window : MonoBehaviour
 	void Update ()
 	{
 		if (Input.GetKeyDown (KeyCode.Escape)) {
-			if (InfoWindow.activeInHierarchy == true) {
+			if (InfoWindow.activeInHierarchy) {
 				Done ();
 			}
-			if (ActionWindow.activeInHierarchy == true) {
+			if (ActionWindow.activeInHierarchy) {
 				OnClickNegativeButton ();
 			}
 		}
 		if (Input.GetButtonDown ("Submit")) {
-			if (InfoWindow.activeInHierarchy == true) {
+			if (InfoWindow.activeInHierarchy) {
 				Done ();
 			}
-			if (ActionWindow.activeInHierarchy == true) {
+			if (ActionWindow.activeInHierarchy) {
 				OnClickPositiveButton ();
 			}
 		}
@@ -152,8 +152,8 @@ public class Window : MonoBehaviour
 	public void HideWaitWindow ()
 	{
 		// Acts only while the wait window is showing, so other open pop-ups are left alone.
-		if (this.gameObject.activeInHierarchy == true) {
-			if (WaitWindow.activeInHierarchy == true)
+		if (this.gameObject.activeInHierarchy) {
+			if (WaitWindow.activeInHierarchy)
 				HideAllWindows ();
 		}
 	}
