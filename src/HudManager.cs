@@ -414,8 +414,8 @@ public class HudManager : MonoBehaviour
         RankManager.Rank thisRank = RankManager.Instance.getRank(tempCurrentXP);
 
         nextLevelXP.text = nextRankXP + "XP";
-        rankName.text = RankManager.Instance.getRank(tempCurrentXP).name;
-        levelNumber.text = RankManager.Instance.getRankNumber(tempCurrentXP) + string.Empty;
+        rankName.text = thisRank.name;
+        levelNumber.text = RankManager.Instance.getRankNumber(tempCurrentXP).ToString();
 
         if (thisMatchScore.closeKills != 0)
         {
@@ -545,12 +545,12 @@ public class HudManager : MonoBehaviour
             {
                 // Only difficulties 5 and 8 carry a bonus. The Black Gold named in the text comes
                 // from the XP-to-gold step below, since gold equals the XP gained.
-                if (GameManager.selectedDifficulty == 5)
+                if (GameManager.selectedDifficulty == GameManager.DIFFICULTY_MEDIUM)
                 {
                     SettingsManager.XP += 100;
                     rewardsDescriptionText.text += "Medium Difficulty Bonus = 100 XP, " + 100 + " Black Gold\n";
                 }
-                else if (GameManager.selectedDifficulty == 8)
+                else if (GameManager.selectedDifficulty == GameManager.DIFFICULTY_REALISTIC)
                 {
                     SettingsManager.XP += 200;
                     rewardsDescriptionText.text += "Realistic Difficulty Bonus = 200 XP, " + 200 + " Black Gold\n";
@@ -608,7 +608,7 @@ public class HudManager : MonoBehaviour
             yield return new WaitForSeconds(sliderAnimDuration);
 
             rankName.text = RankManager.Instance.getRank(SettingsManager.XP).name;
-            levelNumber.text = RankManager.Instance.getRankNumber(SettingsManager.XP) + string.Empty;
+            levelNumber.text = RankManager.Instance.getRankNumber(SettingsManager.XP).ToString();
 
             SanUtils.PlaySound(levelUpSound, GetComponent<AudioSource>());
             yield return new WaitForSeconds(1);
@@ -655,7 +655,7 @@ public class HudManager : MonoBehaviour
         while (timer < duration)
         {
             float progress = timer / duration;
-            textView.text = ((int)Mathf.Lerp(start, end, progress)) + "XP";
+            textView.text = (int)Mathf.Lerp(start, end, progress) + "XP";
             image.fillAmount = Mathf.Lerp(imageStart, imageEnd, progress);
             // Yields before advancing the timer, so the first frame shows the start values.
             yield return null;
@@ -723,7 +723,7 @@ public class HudManager : MonoBehaviour
 
     public void setThrowableAmmo(int remainingThrowableAmmo)
     {
-        throwableAmmoText.text = string.Empty + remainingThrowableAmmo;
+        throwableAmmoText.text = remainingThrowableAmmo.ToString();
     }
 
     public void setThrowableGraphicGrenade()
@@ -1046,11 +1046,11 @@ public class HudManager : MonoBehaviour
                 lastRow.ManualPool();
             }
 
-            GameObject go1 = ObjectPool.Instance.GetObjectForType(scoresListItemPrefab.name, false);
-            go1.GetComponent<RectTransform>().localScale = Vector3.one;
-            go1.transform.SetParent(parentToUse, false);
+            GameObject go = ObjectPool.Instance.GetObjectForType(scoresListItemPrefab.name, false);
+            go.GetComponent<RectTransform>().localScale = Vector3.one;
+            go.transform.SetParent(parentToUse, false);
 
-            allScoreListItems.Add(playerId, go1.GetComponent<ScoresListItem>());
+            allScoreListItems.Add(playerId, go.GetComponent<ScoresListItem>());
         }
 
         allScoreListItems[playerId].SetInfo(playerId, displayName, kills, xp, deaths, rank);
@@ -1370,13 +1370,13 @@ public class HudManager : MonoBehaviour
     public void SetAmmo(Player player, int ammo)
     {
         if (CanUpdateUI(player))
-            remainingAmmo.text = string.Empty + ammo;
+            remainingAmmo.text = ammo.ToString();
     }
 
     public void SetMags(Player player, int mags)
     {
         if (CanUpdateUI(player))
-            remainingMags.text = string.Empty + mags;
+            remainingMags.text = mags.ToString();
     }
 
     public void SetRemainingTime(int seconds)
@@ -1412,6 +1412,6 @@ public class HudManager : MonoBehaviour
     public void UpdateHealthBar(Player player)
     {
         if (CanUpdateUI(player))
-            healthBar.UpdateValue((int)player.health, (int)player.maxHealth);
+            healthBar.UpdateValue((int)player.health, player.maxHealth);
     }
 }
