@@ -37,10 +37,8 @@ public class SettingsManager : MonoBehaviour
         {
             // Enum.Parse throws if the stored text is not a ThrowableType member, so renaming an
             // enum member breaks previously saved values.
-            ThrowableController.ThrowableType convertedString =
-                (ThrowableController.ThrowableType) Enum.Parse(typeof(ThrowableController.ThrowableType),
+            return (ThrowableController.ThrowableType) Enum.Parse(typeof(ThrowableController.ThrowableType),
                     Saver.GetString("newthrowableWeapon", ThrowableController.ThrowableType.Grenade.ToString()));
-            return convertedString;
         }
         set { Saver.SaveString("newthrowableWeapon", value.ToString()); }
     }
@@ -864,13 +862,13 @@ public class SettingsManager : MonoBehaviour
         {
             float progress = timer / duration;
             // The cast truncates, so intermediate frames can lag the exact value by less than one.
-            textView.text = ((int)Mathf.Lerp(start, end, progress)).ToString() + string.Empty;
+            textView.text = ((int)Mathf.Lerp(start, end, progress)).ToString();
             yield return null;
             timer += Time.deltaTime;
         }
 
         // Sets the exact end value, which the loop never reaches because progress stays below 1.
-        textView.text = end + string.Empty;
+        textView.text = end.ToString();
     }
     #endregion
 
