@@ -174,11 +174,11 @@ public class Player : MonoBehaviour {
 
 		// Only difficulties 3 and 8 change the defaults. Any other value keeps maxHealth and the
 		// gun's own damage.
-		if (difficulty == 3) {
+		if (difficulty == GameManager.DIFFICULTY_EASY) {
 			gunController.equippedGun.perBulletDamage = 1;
 		}
 
-		if (difficulty == 8) {
+		if (difficulty == GameManager.DIFFICULTY_REALISTIC) {
 			health = localPlayersHealth;
 		}
 
@@ -643,20 +643,20 @@ public class Player : MonoBehaviour {
 			hips.GetComponent<Rigidbody> ().AddForceAtPosition (force, hips.transform.position);
 		} else {
 			Ragdo ragdoll = new Ragdo ();
-			GameObject rootRigidBody = Helper.FindInChildren (gameObject, "Global");
-			ragdoll.CreateRagdollComponents (rootRigidBody);
+			GameObject rootBone = Helper.FindInChildren (gameObject, "Global");
+			ragdoll.CreateRagdollComponents (rootBone);
 
-			foreach (Rigidbody joint in ragdoll.allRigidbodies) {
-				joint.isKinematic = false;
-				joint.useGravity = true;
-				if (joint.GetComponent<Collider>() != null) {
-					joint.GetComponent<Collider> ().isTrigger = false;	
+			foreach (Rigidbody rb in ragdoll.allRigidbodies) {
+				rb.isKinematic = false;
+				rb.useGravity = true;
+				if (rb.GetComponent<Collider>() != null) {
+					rb.GetComponent<Collider> ().isTrigger = false;	
 				}
 
 			} 
 
 			// The push goes to the first rigidbody found under "Global".
-			Rigidbody hipsRB = rootRigidBody.GetComponentInChildren<Rigidbody> ();
+			Rigidbody hipsRB = rootBone.GetComponentInChildren<Rigidbody> ();
 			hipsRB.GetComponent<Rigidbody> ().AddForceAtPosition (force, hipsRB.transform.position);
 		}
 	}
