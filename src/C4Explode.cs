@@ -25,48 +25,48 @@ public class C4Explode : MonoBehaviour {
 
 	IEnumerator ExplosionCoroutine () {
 		yield return null;
-		GameObject particlePrefab = ObjectPool.Instance.GetObjectForType (particlesPrefabName, false) as GameObject;
-		particlePrefab.transform.position = transform.position;
+		GameObject explosionEffect = ObjectPool.Instance.GetObjectForType (particlesPrefabName, false);
+		explosionEffect.transform.position = transform.position;
 		print ("Grenade exploded");
 		if (explosionSound != null) {
-			SanUtils.PlaySound (explosionSound, particlePrefab.GetComponent <AudioSource> ());
+			SanUtils.PlaySound (explosionSound, explosionEffect.GetComponent <AudioSource> ());
 		}
 		Vector3 explosionPos = transform.position;
 		Collider[] colliders = Physics.OverlapSphere (explosionPos, radius);
 		foreach (Collider hit in colliders) {
 			if (hit.tag == GameManager.TAG_PLAYER || hit.tag == GameManager.TAG_AI) {
 				if (causeDamage) {
-					RaycastHit groundHit;
+					RaycastHit rayHit;
 					bool applyDamage = false;
 					// Damage applies only when the first thing the ray from the charge hits is
 					// that collider, so walls block it.
-					if (Physics.Raycast (transform.position, hit.transform.position - transform.position, out groundHit)) {
-						applyDamage = (hit == groundHit.collider) ? true : false;
+					if (Physics.Raycast (transform.position, hit.transform.position - transform.position, out rayHit)) {
+						applyDamage = hit == rayHit.collider;
 					} 
 					if (applyDamage) {
 						float distance = (transform.position - hit.transform.position).magnitude;
 						// At 2 units with radius 5, effect is 0.6, so damage 10 becomes 6. Near
 						// the edge it rounds to 0 and is skipped.
 						float effect = 1f - (distance / radius);
-						string killedPlayerName = hit.gameObject.name;
+						string hitPlayerName = hit.gameObject.name;
 						print ("grenadeexplode damage: " + grenadeDamage + " applying: " + Mathf.RoundToInt (grenadeDamage * effect));
 						int damage = Mathf.RoundToInt (grenadeDamage * effect);
 						if (damage > 0) {
 							if (GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
 								// The attacker is always reported as localPlayer.
-								PlayersManager.GetPlayer (killedPlayerName).TakeGrenadeHit (localPlayer.gameObject.name, damage, transform.position);
+								PlayersManager.GetPlayer (hitPlayerName).TakeGrenadeHit (localPlayer.gameObject.name, damage, transform.position);
 							} else {
 								// Online, only the local player, and on the host an AI, takes real
 								// damage; other targets are simulated, and a message is sent for
 								// every target hit.
-								if (killedPlayerName == localPlayer.gameObject.name || hit.tag == GameManager.TAG_AI && PlayersManager.IAmHost ()) {
+								if (hitPlayerName == localPlayer.gameObject.name || hit.tag == GameManager.TAG_AI && PlayersManager.IAmHost ()) {
 									//It's me, or an AI I host! Take this grenade hit here
-									PlayersManager.GetPlayer (killedPlayerName).TakeGrenadeHit (localPlayer.gameObject.name, damage, transform.position);
+									PlayersManager.GetPlayer (hitPlayerName).TakeGrenadeHit (localPlayer.gameObject.name, damage, transform.position);
 								} else {
 									//Don't take grenade damage if I am not the one who has been hit
-									PlayersManager.GetPlayer(killedPlayerName).SimulateGrenadeHit(transform.position, damage);
+									PlayersManager.GetPlayer(hitPlayerName).SimulateGrenadeHit(transform.position, damage);
 								}
-								MessageManager.Instance.SendGrenadeHitPlayer (killedPlayerName, damage, transform.position);
+								MessageManager.Instance.SendGrenadeHitPlayer (hitPlayerName, damage, transform.position);
 							}
 						}
 					}

@@ -28,12 +28,12 @@ public class GrenadeExplode : MonoBehaviour {
 
         // The explosion effect comes from the pool, and the explosion sound plays on that effect's
         // AudioSource.
-        GameObject particlePrefab = ObjectPool.Instance.GetObjectForType(particlesPrefabName, false);
-        particlePrefab.transform.position = transform.position;
+        GameObject explosionEffect = ObjectPool.Instance.GetObjectForType(particlesPrefabName, false);
+        explosionEffect.transform.position = transform.position;
         print("Grenade exploded");
 
         if (explosionSound != null) {
-            SanUtils.PlaySound(explosionSound, particlePrefab.GetComponent<AudioSource>());
+            SanUtils.PlaySound(explosionSound, explosionEffect.GetComponent<AudioSource>());
         }
 
         Vector3 explosionPos = transform.position;
@@ -48,17 +48,17 @@ public class GrenadeExplode : MonoBehaviour {
                     // collider first, so a wall or another body in between blocks the damage.
                     if(Physics.Raycast(transform.position, c.transform.position - transform.position, out hit)) {
                         Debug.LogError(hit.collider.name + " is between player and grenade");
-                        shouldApply = hit.collider == c ? true : false;
+                        shouldApply = hit.collider == c;
                     }
 
                     if(shouldApply) {
                         float dist = (transform.position - c.transform.position).magnitude;
                         // Damage falls off linearly with distance. With radius 5 and damage 10, a
                         // target 2 units away gets 1 - 0.4 = 0.6, which rounds to 6.
-                        float damageMulti = 1.0f - ((dist / radius));
+                        float damageMulti = 1.0f - (dist / radius);
                         
                         string hitPlayerGOName = c.gameObject.name;
-                        int appliedDamage = Mathf.RoundToInt((grenadeDamage * damageMulti));
+                        int appliedDamage = Mathf.RoundToInt(grenadeDamage * damageMulti);
 
                         print("grenadeexplode damage: " + grenadeDamage + " applying: " + appliedDamage);
 
@@ -96,8 +96,8 @@ public class GrenadeExplode : MonoBehaviour {
 
         if(causeDamage) {
             // AI within twice the blast radius hears the explosion, but only in single player.
-            Collider[] colliders2 = Physics.OverlapSphere(explosionPos, radius * 2);
-            foreach (Collider c in colliders2) {
+            Collider[] nearColliders = Physics.OverlapSphere(explosionPos, radius * 2);
+            foreach (Collider c in nearColliders) {
                 if(c.tag == GameManager.TAG_AI && GameManager.connectionMode == GameManager.ConnectionModes.SinglePlayer) {
                     c.GetComponent<AI>().HearSound(transform.position);
                 }
