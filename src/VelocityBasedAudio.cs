@@ -53,33 +53,34 @@ public class VelocityBasedAudio : MonoBehaviour
 		switch (repeatStyle)
 		{
 			case RepeatingAudioStyle.Cumulative:
-				if (velocity < (float)(1))
+				if (velocity < 1f)
 				{
-					_currentVolume -= (float)rateOfChange * Time.deltaTime;
+					_currentVolume -= rateOfChange * Time.deltaTime;
 					if (_currentVolume < minVolume)
 						_currentVolume = minVolume;
 				}
 				else
 				{
-					_currentVolume += (float)rateOfChange * Time.deltaTime;
+					_currentVolume += rateOfChange * Time.deltaTime;
 					if (_currentVolume > maxVolume)
 						_currentVolume = maxVolume;
 				}
 				audioSource.volume = _currentVolume;
 				break;
 			case RepeatingAudioStyle.VelocityDependent:
-				// _minVelocity is 0, so div is speed / 6, at most 1. At speed 3, div is 0.5, giving
-				// _currentVolume 0.6 and a next gap of 3 s; faster movement means shorter gaps.
-				float div = Mathf.Clamp01(velocity / (_maxVelocity - (_minVelocity)));
+				// _minVelocity is 0, so speedRatio is speed / 6, at most 1. At speed 3, speedRatio is
+				// 0.5, giving _currentVolume 0.6 and a next gap of 3 s; faster movement means shorter
+				// gaps.
+				float speedRatio = Mathf.Clamp01(velocity / (_maxVelocity - _minVelocity));
 				if (velocity > 0.25)
 				{
-					_currentVolume = minVolume + div * (maxVolume - (minVolume));
+					_currentVolume = minVolume + speedRatio * (maxVolume - minVolume);
 					audioSource.volume = _currentVolume;
 					if (Time.time > _currentDelay)
 					{
 						audioSource.clip = audioClips[Random.Range(0, audioClips.Length)];
 						audioSource.Play();
-						_currentDelay = Time.time + (float)(bottomInterval + (div * (topInterval - bottomInterval)));
+						_currentDelay = Time.time + (bottomInterval + speedRatio * (topInterval - bottomInterval));
 					}
 				}
 				break;
