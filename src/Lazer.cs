@@ -17,7 +17,7 @@ public class Lazer : MonoBehaviour {
     private float aniTime;
     private bool calculate = true;
 
-    private Renderer r;
+    private Renderer beamRenderer;
 
     /// <summary>
     /// This stops the flicker coroutine and Update together. showLazer stops the coroutine before
@@ -43,7 +43,7 @@ public class Lazer : MonoBehaviour {
     void Start() {
         lRenderer = GetComponent <LineRenderer>();
         aniTime = 0;
-        r = GetComponent<Renderer>();
+        beamRenderer = GetComponent<Renderer>();
 
         StartCoroutine("ChooseNewAnimationTargetCoroutine");
     }
@@ -69,8 +69,8 @@ public class Lazer : MonoBehaviour {
             return;							// stop calculate to freez the scale/scroll of the texture
         }
 
-        r.material.mainTextureOffset = new Vector2(r.material.mainTextureOffset.x + Time.deltaTime * aniDir * scrollSpeed, r.material.mainTextureOffset.y);
-        r.material.SetTextureOffset("_NoiseTex", new Vector2(-Time.time * aniDir * scrollSpeed, 0));
+        beamRenderer.material.mainTextureOffset = new Vector2(beamRenderer.material.mainTextureOffset.x + Time.deltaTime * aniDir * scrollSpeed, beamRenderer.material.mainTextureOffset.y);
+        beamRenderer.material.SetTextureOffset("_NoiseTex", new Vector2(-Time.time * aniDir * scrollSpeed, 0));
 
         // The pulse runs from 0 to 1, is floored at minWidth and then scaled. With minWidth 0.2
         // and maxWidth 0.5, the width ranges from 0.1 to 0.5.
@@ -88,8 +88,8 @@ public class Lazer : MonoBehaviour {
 
             // Tiling grows with beam length so the pattern density stays constant; a 20-unit beam
             // gives a tiling of 2.
-            r.material.mainTextureScale = new Vector2(0.1f * hit.distance, r.material.mainTextureScale.y);
-            r.material.SetTextureScale("_NoiseTex", new Vector2(0.1f * hit.distance * noiseSize, noiseSize));
+            beamRenderer.material.mainTextureScale = new Vector2(0.1f * hit.distance, beamRenderer.material.mainTextureScale.y);
+            beamRenderer.material.SetTextureScale("_NoiseTex", new Vector2(0.1f * hit.distance * noiseSize, noiseSize));
 
             if(pointer) {
                 pointer.GetComponent<Renderer>().enabled = true;

@@ -306,14 +306,14 @@ public class MessageManager : MonoBehaviour
 
             case MsgPickedUpPickup:
                 playerName = reader.ReadString();
-                PickupManager.pickupType _type =
+                PickupManager.pickupType pickupType =
                 (PickupManager.pickupType)Enum.Parse(typeof(PickupManager.pickupType), reader.ReadString());
 
                 objectPrefabName = reader.ReadString();
                 pickupPrefabName = reader.ReadString();
 
 
-                PickupManager.Instance.GiveBenefitsOfPickup(playerName, _type, objectPrefabName, pickupPrefabName);
+                PickupManager.Instance.GiveBenefitsOfPickup(playerName, pickupType, objectPrefabName, pickupPrefabName);
                 break;
 
             case MsgPickedUpDisposedPickup:
