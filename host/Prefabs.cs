@@ -199,6 +199,7 @@ public static class Prefabs
 		GameObject melee = Obj("Melee", go.transform, new Vector3(0, 1.4f, 1f), "Untagged", IgnoreRaycast);
 		Box<SphereCollider>(melee, new Vector3(0.7f, 0, 0), true);
 		melee.AddComponent<MeleeColliderHandler>().damage = 4;
+		melee.SetActive(false);
 		PlayerSounder sounder = go.AddComponent<PlayerSounder>();
 		sounder.receiveBulletSound = Clip("hit");
 		sounder.grenadeReceiveSound = Clip("blast");
